@@ -1,0 +1,72 @@
+/*
+ * Holds one udsBool per electric lock status ID and turns the ElecLockStatusDrv and ElecLockStatus
+ * entries into display text. The NA check comes first, so a missing reading shows the value's own
+ * text. Otherwise false maps to the localized UNLOCK string and true to LOCK.
+ */
+using DORVORIA.Common;
+using System;
+using System.Text;
+using uds_comm;
+
+namespace infomation_and_status.modules.charging_status.data
+{
+    public class elecLockStatus
+    {
+        public udsBool[] _elec_lock_status;
+        /// <summary>
+        /// One slot per EnumID member; the enum's integer values serve directly as array indexes,
+        /// so they must run from 0 without gaps.
+        /// </summary>
+        private static readonly int _elec_num = Enum.GetValues(typeof(UDSDIDElecLockStatus.EnumID)).Length;
+
+        public elecLockStatus()
+        {
+            // Sized to the ID count from a single template value, so every index used by the
+            // properties below exists.
+            _elec_lock_status = ClassDeepRepeat.Repeat(
+                new uds_comm.udsBool(), _elec_num
+                );
+        }
+
+        /// <summary>
+        /// Reads the ElecLockStatusDrv slot; elecLocked below applies the same three-way choice to
+        /// the ElecLockStatus slot.
+        /// </summary>
+        public string elecLockedDrv
+        {
+            get
+            {
+                if (_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatusDrv)].isDataNa)
+                {
+                    return _elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatusDrv)].ToString();
+                }
+                else if (!_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatusDrv)].value)
+                {
+                    return DORVORIA.Common.ResourceCulture.GetString("UNLOCK");
+                }
+                else
+                {
+                    return DORVORIA.Common.ResourceCulture.GetString("LOCK");
+                }
+            }
+        }
+        public string elecLocked
+        {
+            get
+            {
+                if (_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatus)].isDataNa)
+                {
+                    return _elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatus)].ToString();
+                }
+                else if (!_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatus)].value)
+                {
+                    return DORVORIA.Common.ResourceCulture.GetString("UNLOCK");
+                }
+                else
+                {
+                    return DORVORIA.Common.ResourceCulture.GetString("LOCK");
+                }
+            }
+        }
+    }
+}
