@@ -353,7 +353,7 @@ namespace csv_to_xls {
                 if (lines.Count > 0) {
                     string[] strArray = lines[0].Split(',');
                     List<string> strList = strArray.Select(s => s.Trim()).ToList();
-                    csv_info_list.Add(Tuple.Create(fi, lines.Count - 1, strList));
+                    csv_info_list.Add(System.Tuple.Create(fi, lines.Count - 1, strList));
                 }
             }
             return csv_info_list;
