@@ -36,6 +36,10 @@ namespace C1.Win.C1Command
         bool _none;
         // The change comes from the SelectedIndex setter, which raises the events itself.
         bool _by_code;
+        // A click or key is selecting a page; Mono's TabControl may already give the new index.
+        bool _selecting;
+        // The page shown after the last change.
+        int _last = -1;
 
         public event SelectedIndexChangingEventHandler SelectedIndexChanging;
 
@@ -49,7 +53,7 @@ namespace C1.Win.C1Command
 
         public new int SelectedIndex
         {
-            get { return _none ? -1 : base.SelectedIndex; }
+            get { return _none ? -1 : _selecting ? _last : base.SelectedIndex; }
             set
             {
                 if (value == SelectedIndex || value < -1 || value >= TabCount || !changing(value))
@@ -69,6 +73,7 @@ namespace C1.Win.C1Command
                         _by_code = false;
                     }
                 }
+                _last = base.SelectedIndex;
                 base.OnSelectedIndexChanged(EventArgs.Empty);
             }
         }
@@ -84,7 +89,15 @@ namespace C1.Win.C1Command
         {
             if (!_by_code && !e.Cancel && e.Action == TabControlAction.Selecting)
             {
-                e.Cancel = !changing(e.TabPageIndex);
+                _selecting = true;
+                try
+                {
+                    e.Cancel = !changing(e.TabPageIndex);
+                }
+                finally
+                {
+                    _selecting = false;
+                }
             }
             base.OnSelecting(e);
         }
@@ -96,6 +109,7 @@ namespace C1.Win.C1Command
                 return;
             }
             _none = false;
+            _last = base.SelectedIndex;
             base.OnSelectedIndexChanged(e);
         }
 
