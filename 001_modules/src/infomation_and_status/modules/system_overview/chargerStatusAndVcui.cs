@@ -164,14 +164,14 @@ namespace infomation_and_status.modules.system_overview
             if (chargerStatus._conn_status.isDataNa == true)
                 _list[(int)enumId.charging_conn_status  ].Value = chargerStatus._conn_status.ToString();
             else
-                _list[(int)enumId.charging_conn_status  ].Value = ((chargerStatus._conn_status.value == true)  ?  Common.ResourceCulture.GetString("CONNECT")      :           Common.ResourceCulture.GetString("NO_CONNECTION"));
+                _list[(int)enumId.charging_conn_status  ].Value = (((bool)chargerStatus._conn_status.value == true)  ?  Common.ResourceCulture.GetString("CONNECT")      :           Common.ResourceCulture.GetString("NO_CONNECTION"));
 
             // The online flag is shown as charging versus discharging: true gives CHARGING and
             // false gives DISCHARGE.
             if (chargerStatus._online_status.isDataNa == true)
                 _list[(int)enumId.charger_online_status ].Value = chargerStatus._online_status.ToString();
             else
-                _list[(int)enumId.charger_online_status ].Value = ((chargerStatus._online_status.value == true) ?  Common.ResourceCulture.GetString("CHARGING")     :           Common.ResourceCulture.GetString("DISCHARGE"));
+                _list[(int)enumId.charger_online_status ].Value = (((bool)chargerStatus._online_status.value == true) ?  Common.ResourceCulture.GetString("CHARGING")     :           Common.ResourceCulture.GetString("DISCHARGE"));
 
             // Called once, after every row value has been written.
             table_content_update();

@@ -135,7 +135,7 @@ namespace infomation_and_status.modules.system_overview
             _list[(int)enumId.imea].Value = dtuStatus.getIMEI().ValueString;
             _list[(int)enumId.ccid].Value = dtuStatus.getCCID().ValueString;
             _list[(int)enumId.vender].Value = ResourceCulture.GetString(_dtu_config.parseVender(vender.isDataNA ? (byte)0xff : vender.Value));
-            _list[(int)enumId.gsm_net].Value = ResourceCulture.GetString(dtuStatus.getGprsRegisterStatus());
+            _list[(int)enumId.gsm_net].Value = ResourceCulture.GetString(dtuStatus.getGsmRegisterStatus());
             _list[(int)enumId.gprs_net].Value = ResourceCulture.GetString(dtuStatus.getGprsRegisterStatus());
             _list[(int)enumId.lac].Value = dtuStatus.getLAC().ValueString;
             _list[(int)enumId.ci].Value = dtuStatus.getCI().ValueString;

@@ -10,6 +10,7 @@
 namespace infomation_and_status.modules.system_overview
 {
     using DomenicDenicola.Extensions;
+    using DORVORIA;
     using global::modules.realtime_infomation;
     using infomation_and_status.modules.bms_diagsis.uiprocess;
     using models.slave_model;

@@ -4,9 +4,9 @@
  * command list and stores the parsed results, and getBcuData hands out a copy with the model name
  * refreshed from the current profile.
  */
-using BCFS.models.bcu_model;
-using BCFS.models.slave_model;
-using BCFS.slave_uds;
+using models.bcu_model;
+using models.slave_model;
+using slave_uds;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

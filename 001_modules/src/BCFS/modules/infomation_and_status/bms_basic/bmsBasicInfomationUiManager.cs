@@ -7,7 +7,7 @@ using System;
 using System.Windows.Forms;
 using BCFS.modules.infomation_and_status.bms_basic;
 using BCFS.modules.infomation_and_status;
-using BCFS.models.slave_model;
+using models.slave_model;
 
 namespace BCFS.modules.infomation_and_status.bms_basic
 {

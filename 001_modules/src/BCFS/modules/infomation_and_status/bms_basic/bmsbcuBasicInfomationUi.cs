@@ -4,9 +4,9 @@
  * list, a copy of the collected values is read back, each row is filled from it, and the table is
  * redrawn once.
  */
-using BCFS.Common;
-using BCFS.models.bcu_model;
-using BCFS.models.protocol;
+using DORVORIA.Common;
+using models.bcu_model;
+using models.protocol;
 using DORVORIA;
 using infomation_and_status.modules;
 using modules.mode_and_secure_tool;

@@ -4,8 +4,9 @@
  * taken from the CAN configuration. update fills the type from the data list by position and fills
  * the two IDs from the slave monitor's latest responses, matched by channel ID, then redraws.
  */
-using BCFS;
-using BCFS.slave_uds;
+using DORVORIA;
+using DORVORIA.Common;
+using slave_uds;
 using infomation_and_status.modules;
 using models;
 using modules.json_tools;

@@ -4,9 +4,9 @@
  * clears the list first, so calling it again rebuilds rather than appends, and slaveNum always
  * reports the latest build.
  */
-using BCFS.models.bcu_model;
-using BCFS.models.slave_model;
-using BCFS.slave_uds;
+using models.bcu_model;
+using models.slave_model;
+using slave_uds;
 using System;
 using System.Collections.Generic;
 

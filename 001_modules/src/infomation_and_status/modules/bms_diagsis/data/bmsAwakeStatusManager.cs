@@ -8,7 +8,7 @@ using uds_comm;
 using System.Linq.Expressions;
 
 using System.Drawing.Imaging;
-using infomation_and_status.models.slave_model;
+using models.slave_model;
 
 namespace infomation_and_status.modules.bms_diagsis.data
 {

@@ -9,8 +9,8 @@ using System;
 using System.Collections.Generic;
 using uds_comm;
 using System.Linq.Expressions;
-using infomation_and_status.models.slave_model;
-using infomation_and_status.models.bcu_model;
+using models.slave_model;
+using models.bcu_model;
 using System.Linq;
 
 namespace infomation_and_status.modules.bms_diagsis.data

@@ -12,7 +12,7 @@ using System.Linq.Expressions;
 
 using System.Drawing.Imaging;
 using System.Linq;
-using infomation_and_status.models.bcu_model;
+using models.bcu_model;
 
 namespace infomation_and_status.modules.bms_diagsis.data
 {

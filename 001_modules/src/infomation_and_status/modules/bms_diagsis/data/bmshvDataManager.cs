@@ -11,8 +11,8 @@ using uds_comm;
 using System.Linq.Expressions;
 
 using System.Drawing.Imaging;
-using infomation_and_status.models.bcu_model;
-using infomation_and_status.models.slave_model;
+using models.bcu_model;
+using models.slave_model;
 
 namespace infomation_and_status.modules.bms_diagsis.data
 {

@@ -6,7 +6,7 @@
  */
 using uds_comm;
 using DORVORIA.Common;
-using infomation_and_status.modules.bms_diagsis.models.slave_model;
+using models.slave_model;
 
 namespace infomation_and_status.modules.bms_diagsis.data
 {

@@ -7,7 +7,7 @@
  * hssDataBcu uses the same updates on one combined array of hssNum + lssNum channels.
  */
 using DORVORIA.Common;
-using infomation_and_status.modules.bms_diagsis.models.slave_model;
+using models.slave_model;
 using System.Collections.Generic;
 using System.Linq;
 using uds_comm;
@@ -222,7 +222,7 @@ namespace infomation_and_status.modules.bms_diagsis.data
                     {
                         return _conduction_status.ToString();
                     }
-                    return (_conduction_status.value)? ResourceCulture.GetString("CONDUCTION"): ResourceCulture.GetString("BREAK_OFF") ;
+                    return ((bool)_conduction_status.value)? ResourceCulture.GetString("CONDUCTION"): ResourceCulture.GetString("BREAK_OFF") ;
                 }
             }
             public string voltageString {

@@ -1,5 +1,5 @@
 /*
- * Holds one udsBool per electric lock status ID and turns the ElecLockStatusDrv and ElecLockStatus
+ * Holds one udsBool per electric lock status ID and turns the cmd_drv and cmd_actual
  * entries into display text. The NA check comes first, so a missing reading shows the value's own
  * text. Otherwise false maps to the localized UNLOCK string and true to LOCK.
  */
@@ -29,18 +29,18 @@ namespace infomation_and_status.modules.charging_status.data
         }
 
         /// <summary>
-        /// Reads the ElecLockStatusDrv slot; elecLocked below applies the same three-way choice to
-        /// the ElecLockStatus slot.
+        /// Reads the cmd_drv slot; elecLocked below applies the same three-way choice to
+        /// the cmd_actual slot.
         /// </summary>
         public string elecLockedDrv
         {
             get
             {
-                if (_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatusDrv)].isDataNa)
+                if (_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.cmd_drv)].isDataNa)
                 {
-                    return _elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatusDrv)].ToString();
+                    return _elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.cmd_drv)].ToString();
                 }
-                else if (!_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatusDrv)].value)
+                else if (!(bool)_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.cmd_drv)].value)
                 {
                     return DORVORIA.Common.ResourceCulture.GetString("UNLOCK");
                 }
@@ -54,11 +54,11 @@ namespace infomation_and_status.modules.charging_status.data
         {
             get
             {
-                if (_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatus)].isDataNa)
+                if (_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.cmd_actual)].isDataNa)
                 {
-                    return _elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatus)].ToString();
+                    return _elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.cmd_actual)].ToString();
                 }
-                else if (!_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.ElecLockStatus)].value)
+                else if (!(bool)_elec_lock_status[(int)(UDSDIDElecLockStatus.EnumID.cmd_actual)].value)
                 {
                     return DORVORIA.Common.ResourceCulture.GetString("UNLOCK");
                 }

@@ -123,11 +123,11 @@ namespace BCFS.modules.infomation_and_status.charging_status.uiprocess
             // An NA value shows its own ToString; otherwise true becomes CONNECT and false becomes
             // NO_CONNECTION. The next two rows follow the same pattern.
             _list[(int)enumId.charger_conn_status].Value = data._conn_status.isDataNa ?
-                data._conn_status.ToString() : (data._conn_status.value ? ResourceCulture.GetString("CONNECT") : ResourceCulture.GetString("NO_CONNECTION"));
+                data._conn_status.ToString() : ((bool)data._conn_status.value ? ResourceCulture.GetString("CONNECT") : ResourceCulture.GetString("NO_CONNECTION"));
             _list[(int)enumId.charger_open_status].Value = data._open_status.isDataNa ?
-                data._open_status.ToString() : (data._open_status.value ? ResourceCulture.GetString("OPEN") : ResourceCulture.GetString("NO_OPEN"));
+                data._open_status.ToString() : ((bool)data._open_status.value ? ResourceCulture.GetString("OPEN") : ResourceCulture.GetString("NO_OPEN"));
             _list[(int)enumId.charger_online_status].Value = data._online_status.isDataNa ?
-                data._online_status.ToString() : (data._online_status.value ? ResourceCulture.GetString("CHARGING") : ResourceCulture.GetString("DISCHARGE"));
+                data._online_status.ToString() : ((bool)data._online_status.value ? ResourceCulture.GetString("CHARGING") : ResourceCulture.GetString("DISCHARGE"));
             // The raw string is written first so that an NA charge type still shows something. The
             // switch below overwrites it when the value is valid.
             _list[(int)enumId.charging_type].Value = data._charging_type.ValueString;
