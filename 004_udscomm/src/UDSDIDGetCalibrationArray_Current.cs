@@ -350,7 +350,7 @@ namespace uds_comm
             {
                 get
                 {
-                    return udsIndVoltage.SizeInBytes * 2 + udsSOCSOH.SizeInBytes + udsTime1.SizeInBytes;
+                    return udsIndVoltage.SizeInBytes * 2 + udsSOCSOH.SizeInBytes + udsTime6.SizeInBytes;
                 }
             }
         }

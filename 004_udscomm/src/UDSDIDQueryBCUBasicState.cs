@@ -23,6 +23,13 @@ namespace uds_comm
             calibration = 6,
             [Description("not_availble")]
             not_availble = 0xff,
+            NORMAL = nomal,
+            normal_working_mode = nomal,
+            sys_development_mode = data_mode,
+            UDS_REQ_HOST_MODE_BASIC_STATUS = data_mode,
+            CALIBRATION = calibration,
+            INVALID = not_availble,
+            RUN_MODE_DUMMY = not_availble,
         }
 
         private udsSOCSOH _soc = udsSOCSOH.InstanceNA();

@@ -10,8 +10,8 @@ namespace uds_comm
             Add(0x1301);
         }
 
-        private udsUInt32NoInvValue _section_id_min = null;
-        private udsUInt32NoInvValue _section_id_max = null;
+        private udsUInt32NoInvValue _section_id_min = udsUInt32NoInvValue.InstanceNA();
+        private udsUInt32NoInvValue _section_id_max = udsUInt32NoInvValue.InstanceNA();
         internal override void post_process()
         {
             base.post_process();
@@ -59,15 +59,15 @@ namespace uds_comm
             Add(0x1305);
         }
 
-        udsByte _comm_stt = null;
-        udsByte _storage_stt = null;
+        udsByte _comm_stt = udsByte.InstanceNA();
+        udsByte _storage_stt = udsByte.InstanceNA();
 
         internal override void post_process()
         {
             base.post_process();
 
             if (_rx_buffer == null
-                 || _rx_buffer.Length < (4 + 4))
+                 || _rx_buffer.Length < 2)
             {
                 return;
             }

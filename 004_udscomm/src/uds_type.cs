@@ -113,6 +113,10 @@ namespace uds_comm
         {
             get { return isDataNA ? "N/A" : Convert.ToUInt32(data).ToString(); }
         }
+        public static explicit operator byte(udsByte v)
+        {
+            return v.Value;
+        }
     }
 
     public struct udsByteArray

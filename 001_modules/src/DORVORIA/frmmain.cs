@@ -23,7 +23,7 @@ using DORVORIA.ui_forms.firmware_upgrade;
 using DORVORIA.Common;
 using DomenicDenicola.Extensions;
 using uds_comm;
-using uds_comm.interop.UDSWrapper;
+using static uds_comm.interop.UDSWrapper;
 using SupportLibs;
 
 using heart_state;

@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using UDSWrapper;
+using static uds_comm.interop.UDSWrapper;
 
 namespace uds_comm.interop
 {

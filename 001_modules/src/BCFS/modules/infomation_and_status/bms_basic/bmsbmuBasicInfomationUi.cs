@@ -15,7 +15,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using uds_comm.interop.UDSWrapper;
+using static uds_comm.interop.UDSWrapper;
 
 namespace BCFS.modules.infomation_and_status.bms_basic
 {
