@@ -8,7 +8,7 @@
  * "<node> <DID> <bytes>", node = host or a slave CanTpChannelId, bytes = hex tokens or
  * "quoted text"; '#' starts a comment.
  * Services: 10, 11 (the dongle mode decides the run mode byte of DID 2800), 22, 27 (any key),
- * 2E (kept in memory), 2F, 31 (31 01 F0 04 relays a request to each slave, whose replies come
+ * 2E (kept in memory), 2F, 31 (31 01 F0 04 DIDh DIDl has each slave read the DID; the replies come
  * through the rx callback), 34/36/37 downloads (image kept, written to $UDSLIB_DOWNLOAD if set),
  * 35/36/37 uploads from $UDSLIB_MEMORY (default udslib_memory.bin beside this library), 3E.
  * Anything else gets 7F SID NRC.
@@ -223,16 +223,17 @@ static int pos(uint8_t *out, const uint8_t *req, int echo)
 
 static int answer(int node, const uint8_t *req, int len, uint8_t *out);
 
-/* 31 01 F0 04 <request>: each slave answers the request through the rx callback */
-static void relay(const uint8_t *req, int len)
+/* 31 01 F0 04 DIDh DIDl: each slave reads the DID and answers through the rx callback */
+static void relay(const uint8_t *did)
 {
     App_uds_rx_buff_type rsp;
-    for (int i = 0; i < n_slaves && rx_cb && len > 0; i++) {
+    uint8_t req[3] = { 0x22, did[0], did[1] };
+    for (int i = 0; i < n_slaves && rx_cb; i++) {
         if (!has_node(slave_ch[i]))
             continue;
         memset(&rsp, 0, sizeof rsp);
         rsp.rxpduid = slave_ch[i];
-        rsp.length = (uint16_t)answer(slave_ch[i], req, len, rsp.buffer);
+        rsp.length = (uint16_t)answer(slave_ch[i], req, sizeof req, rsp.buffer);
         rx_cb(&rsp);
     }
 }
@@ -311,8 +312,8 @@ static int answer(int node, const uint8_t *req, int len, uint8_t *out)
         n = pos(out, req, 3);
         if (req[1] == 0x03)
             out[n++] = 0x00;                        /* result: finished */
-        if (req[1] == 0x01 && did == 0xF004)
-            relay(req + 4, len - 4);
+        if (req[1] == 0x01 && did == 0xF004 && len == 6)
+            relay(req + 4);
         return n;
     case 0x34:                                      /* request download */
         if (len != 9 || req[2] != 0x24) return neg(out, sid, 0x13);
