@@ -1248,16 +1248,16 @@ namespace modules.data_upload.business
         // utility of enter session mode state machine
         protected bool enter_session_mode(UDSComm udsComm, BackgroundWorker bw)
         {
-            // Steps the session state machine with validation required until it leaves
-            // upload_ongoing or the worker is cancelled.
+            // Steps the session state machine with validation required until process() reports
+            // that it has ended or the worker is cancelled.
             sessionModeStatePattern sm = new sessionModeStatePattern(bw, udsComm,
                 dataUploadSessionStateOption.need_validate);
 
-            // The loop has no timeout of its own; it ends only when the state machine leaves the
-            // ongoing state or the worker is cancelled.
+            // The loop has no timeout of its own; it ends only when the state machine has ended
+            // or the worker is cancelled.
             while (bw.CancellationPending == false)
             {
-                if (sm.process() != dataUploadSessionStateEnum.upload_ongoing)
+                if (sm.process() != 0)
                     break;
             }
 
@@ -1391,6 +1391,7 @@ namespace modules.data_upload.business
         {
             [Description("FINISH")]
             ok = 0,
+            ERROR_NONE = ok,
             [Description("WAIT_TO_ENTER_DATA_MODE_TIMEOUT")]
             wait_data_mode_timeout = -1,
             [Description("RESET_NORMAL_MODE_TIMEOUT")]
