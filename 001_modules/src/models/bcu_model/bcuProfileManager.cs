@@ -80,11 +80,11 @@ namespace models.bcu_model
         {
             get
             {
-                // Returns true while no profile is established or only the fake one is, and false
-                // once a real model has been set up.
+                // Returns true once a real model has been set up, or when only the fake one is,
+                // and false while no profile is established.
                 lock (models.slave_model.slaveModelListWithLrMap.syslock)
                 {
-                    if (_established == profileEstablishState.no)
+                    if (_established == profileEstablishState.yes)
                     {
                         return true;
                     }

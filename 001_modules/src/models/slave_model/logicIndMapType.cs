@@ -9,5 +9,6 @@ namespace models.slave_model
         common = 1,
         heat = 2,
         pole = 3,
+        vol = 4,
     }
 }

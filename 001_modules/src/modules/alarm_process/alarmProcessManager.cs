@@ -27,7 +27,7 @@ namespace modules.alarm_process
         {
             _alarm_process = new alarmProcess();
             _alarm_process_ui = new alarmProcessUi(
-                grid: grid,
+                myGrid: grid,
                 myLabel: myLabel);
         }
 

@@ -25,10 +25,10 @@ namespace modules.realtime_infomation
             {
                 new UDSDIDBCUStateInfomationTime{ TimeOutMs = 400u },
                 new UDSDIDQueryBCUBasicState{ TimeOutMs = 600u },
-                new UDSDIDQueryIndVoltagePeak_Array(UDSDIDQueryIndVoltagePeak_Array.EnumID.max){ TimeOutMs = 600u },
-                new UDSDIDQueryIndVoltagePeak_Array(UDSDIDQueryIndVoltagePeak_Array.EnumID.min){ TimeOutMs = 600u },
-                new UDSDIDQueryIndTempreturePeak(UDSDIDQueryIndTempreturePeak.EnumID.max){ TimeOutMs = 600u },
-                new UDSDIDQueryIndTempreturePeak(UDSDIDQueryIndTempreturePeak.EnumID.min){ TimeOutMs = 600u },
+                new UDSDIDQueryIndVoltagePeak_Array(UDSDIDQueryIndVoltagePeak_Array.EnumID.high){ TimeOutMs = 600u },
+                new UDSDIDQueryIndVoltagePeak_Array(UDSDIDQueryIndVoltagePeak_Array.EnumID.low){ TimeOutMs = 600u },
+                new UDSDIDQueryIndTempreturePeak(UDSDIDQueryIndTempreturePeak.EnumID.high){ TimeOutMs = 600u },
+                new UDSDIDQueryIndTempreturePeak(UDSDIDQueryIndTempreturePeak.EnumID.low){ TimeOutMs = 600u },
                 new UDSDIDAwakeStatusList{ TimeOutMs = 600u }
             };
 
@@ -205,10 +205,10 @@ namespace modules.realtime_infomation
             // for null never find null when the args come from this method.
             bcuPeakdataEventArgs args = new bcuPeakdataEventArgs();
 
-            UDSDIDQueryIndVoltagePeak_Array cmd_max = new UDSDIDQueryIndVoltagePeak_Array(UDSDIDQueryIndVoltagePeak_Array.EnumID.max);
-            UDSDIDQueryIndVoltagePeak_Array cmd_min = new UDSDIDQueryIndVoltagePeak_Array(UDSDIDQueryIndVoltagePeak_Array.EnumID.min);
-            UDSDIDQueryIndTempreturePeak cmd_temp_max = new UDSDIDQueryIndTempreturePeak(UDSDIDQueryIndTempreturePeak.EnumID.max);
-            UDSDIDQueryIndTempreturePeak cmd_temp_min = new UDSDIDQueryIndTempreturePeak(UDSDIDQueryIndTempreturePeak.EnumID.min);
+            UDSDIDQueryIndVoltagePeak_Array cmd_max = new UDSDIDQueryIndVoltagePeak_Array(UDSDIDQueryIndVoltagePeak_Array.EnumID.high);
+            UDSDIDQueryIndVoltagePeak_Array cmd_min = new UDSDIDQueryIndVoltagePeak_Array(UDSDIDQueryIndVoltagePeak_Array.EnumID.low);
+            UDSDIDQueryIndTempreturePeak cmd_temp_max = new UDSDIDQueryIndTempreturePeak(UDSDIDQueryIndTempreturePeak.EnumID.high);
+            UDSDIDQueryIndTempreturePeak cmd_temp_min = new UDSDIDQueryIndTempreturePeak(UDSDIDQueryIndTempreturePeak.EnumID.low);
 
             cmdList.getCommandResponse(cmd_max);
             cmdList.getCommandResponse(cmd_min);
@@ -309,7 +309,7 @@ namespace modules.realtime_infomation
             {
                 // Entries whose data is not valid are skipped and never count as active.
                 if (!array[i].isDataOk) continue;
-                if (array[i].value)
+                if ((bool)array[i].value)
                 {
                     EnumId id = (EnumId)i;
                     _awake_src_list.Add(support.enumextension.EnumExtension.Description(id));
