@@ -451,7 +451,7 @@ namespace ForceControl
             {
                 // The HLSS id is the row's position inside the HLSS block; for example, with the
                 // block starting at row 3, row 5 sends id 2.
-                var hlssForceCtrl = new UDSHLSSForceControl(hlss_id: (byte)(rowId - _hlss_first_item_id), cmd: (byte)cmd_val);
+                var hlssForceCtrl = new UDSHLSSForceControl(hlssId: (byte)(rowId - _hlss_first_item_id), subCmd: (byte)cmd_val);
                 _uds_comm.Transmit(hlssForceCtrl);
                 if (hlssForceCtrl.isPositiveResponse)
                 {
@@ -611,7 +611,7 @@ namespace ForceControl
             {
                 // The enum member's Description is used as a key into the localized resources, so
                 // each status text follows the UI culture.
-                return Common.ResourceCulture.GetString(((System.Byte)value).ToEnum<UDSDIDGetHLSSForceControlStatus.ForceControlStatusEnum>().Description());
+                return DORVORIA.Common.ResourceCulture.GetString(((System.Byte)value).ToEnum<UDSDIDGetHLSSForceControlStatus.ForceControlStatusEnum>().Description());
             }
             return udsByte.InstanceNA().ValueString;
         }

@@ -86,7 +86,7 @@ namespace modules.parameter_calibration.typedef
             return strAllValue;
         }
 
-        public void enableAllSystemCell(bool[] bArray, bool bValue)
+        public void enableAllSystemCell(bool[] bArray, bool bValue = false)
         {
             var bAllValue = check_and_fill_with_na_tool(bArray, bValue);
 
@@ -106,7 +106,7 @@ namespace modules.parameter_calibration.typedef
             }
         }
 
-        public void enableAllCalibrationCell(bool[] bArray, bool bValue)
+        public void enableAllCalibrationCell(bool[] bArray, bool bValue = false)
         {
             var bAllValue = check_and_fill_with_na_tool(bArray, bValue);
 
@@ -145,7 +145,7 @@ namespace modules.parameter_calibration.typedef
         ///  value array less than item number, then filled with strNa
         /// </summary>
         /// <param name="strArray"></param>
-        public void setAllSystemValue(string[] strArray, string strNa)
+        public void setAllSystemValue(string[] strArray, string strNa = "N/A")
         {
             if (_item_list == null) return;
 
@@ -167,7 +167,7 @@ namespace modules.parameter_calibration.typedef
             }
         }
 
-        public void setAllCalibrationValueWithNotSavedCheck(string[] strArray, string strNa)
+        public void setAllCalibrationValueWithNotSavedCheck(string[] strArray, string strNa = "????")
         {
             if (_item_list == null) return;
 
@@ -179,7 +179,7 @@ namespace modules.parameter_calibration.typedef
             }
         }
 
-        public void setAllCalibrationValue(string[] strArray, string strNa)
+        public void setAllCalibrationValue(string[] strArray, string strNa = "N/A")
         {
             if (_item_list == null) return;
             var strAllValue = check_and_fill_with_na_tool(strArray, strNa);
