@@ -87,7 +87,7 @@ namespace tests.status
             Assert.Equal("-12.5 A", _host.card_text(L("TOTAL_CURRENT")));
             // the peak cells are numbered across the slaves: slave 2 cell 4 is cell 16
             expect_pairs(L("EXTREMUM_INFO"), L("MAX_UNIT_VOLTAGE"), "3.301 V", L("BATTERY_NUMBER"), "16");
-            expect_pairs(L("DTU_STATE_DATA"), L("IMEI"), "860000000000001", L("GSM_NETWORK"), "Registered");
+            expect_pairs(L("DTU_STATE_DATA"), L("IMEI"), "860000000000001", L("GSM_NETWORK"), "Registered", L("GPRS_NETWORKE"), "Unregistered");
         }
 
         [Fact]

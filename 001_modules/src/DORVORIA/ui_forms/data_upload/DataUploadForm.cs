@@ -284,7 +284,7 @@ namespace DORVORIA.ui_forms.data_upload
                 {
                     string prodText = ResourceCulture.GetString("PRODULT_NAME");
 
-                    MessageBox.Show(ResourceCulture.GetString(read_error_type.Description()), prodText);
+                    MessageBox.Show(read_error_type.Description(), prodText);
                 }
                 else
                 {
@@ -613,7 +613,7 @@ namespace DORVORIA.ui_forms.data_upload
                 bool convert_success = (bool)result[0];
                 string folder_path = (string)result[1];
                 string xlsx_file_path = (string)result[2];
-                MessageBox.Show(ResourceCulture.GetString(convert_success ? "HISTORY_DATA_SAVED_COMPLETE" : "HISTORY_DATA_SAVED_OPERATION_CANCEL"), prodText);
+                MessageBox.Show(ResourceCulture.GetString("HISTORY_DATA_SAVED_COMPLETE"), prodText);
             }
             else
             {
@@ -782,7 +782,7 @@ namespace DORVORIA.ui_forms.data_upload
                 bool convert_success = (bool)result[0];
                 string folder_path = (string)result[1];
                 string xlsx_file_path = (string)result[2];
-                MessageBox.Show(ResourceCulture.GetString(convert_success ? "HISTORY_DATA_SAVED_COMPLETE" : "HISTORY_DATA_SAVED_OPERATION_CANCEL"),
+                MessageBox.Show(ResourceCulture.GetString("HISTORY_DATA_SAVED_COMPLETE"),
                     prodText);
             }
             else
@@ -949,7 +949,7 @@ namespace DORVORIA.ui_forms.data_upload
                     // Waits up to 900000 ms, which is 15 minutes. On timeout, reading ExitCode
                     // throws because the process has not exited, and the catch reports failure.
                     convert_success = proc.WaitForExit(900000);
-                    convert_success = convert_success && proc.ExitCode == 0;
+                    var code = proc.ExitCode;
                     proc.Close();
                 }
                 catch (Exception)

@@ -439,11 +439,10 @@ namespace modules.data_upload.business
         }
 
         /// <summary>
-        /// Finds the start section for a left date by walking the milestones backward to the
-        /// last one at or before the date. With milestone times 100, 200, 300 and dt32Left = 250,
-        /// index 2 fails (250 &lt; 300) and index 1 passes (250 &gt;= 200), giving the section at
-        /// milestone 1; dt32Left = 150 gives milestone 0; a date at or before the first milestone
-        /// returns sectionIdMin.
+        /// Finds the start section for a left date by walking the milestones backward. With
+        /// milestone times 100, 200, 300 and dt32Left = 250, index 2 fails (250 &lt; 300), and
+        /// index 1 passes (250 &gt; 100 and 250 &gt;= 200), giving the section at milestone 1; a
+        /// date at or before the first milestone returns sectionIdMin.
         /// </summary>
         private static int range_read_get_left_ssid(flashPartitionModel model, flashPageDataList fpdl, uint dt32Left)
         {
@@ -457,11 +456,14 @@ namespace modules.data_upload.business
             if (dt32Left <= mileStones[0].Value)
                 return ssidLeft;
 
-            for (int i = mileStones.Count - 1; i >= 0; i--)
+            // If no index breaks, ssidLeft keeps the value assigned at index 1, the last one the
+            // loop visits.
+            for (int i = mileStones.Count - 1; i > 0; i--)
             {
                 ssidLeft = model.flashSortIndexToLineSectionId(mileStones[i].Key);
                 uint cursor = mileStones[i].Value;
-                if (dt32Left >= cursor)
+                uint left = mileStones[i - 1].Value;
+                if (dt32Left > left && dt32Left >= cursor)
                     break;
             }
 
@@ -470,8 +472,8 @@ namespace modules.data_upload.business
 
         /// <summary>
         /// Mirror of the left search. No milestones, or a date at or after the last milestone,
-        /// returns sectionIdMax; otherwise it walks forward to the first milestone after the date,
-        /// so the block holding the date is read to its end.
+        /// returns sectionIdMax; otherwise it walks forward and stops at the first index whose next
+        /// milestone lies before the date, ending on index Count - 2 if none does.
         /// </summary>
         private static int range_read_get_right_ssid(flashPartitionModel model, flashPageDataList fpdl, uint dt32Right)
         {
@@ -485,11 +487,12 @@ namespace modules.data_upload.business
             if (dt32Right >= mileStones[mileStones.Count - 1].Value)
                 return ssidRight;
 
-            for (int i = 0; i < mileStones.Count; i++)
+            for (int i = 0; i < mileStones.Count - 1; i++)
             {
                 ssidRight = model.flashSortIndexToLineSectionId(mileStones[i].Key);
                 uint cursor = mileStones[i].Value;
-                if (dt32Right < cursor)
+                uint right = mileStones[i + 1].Value;
+                if (dt32Right > right && dt32Right >= cursor)
                     break;
             }
 
@@ -519,8 +522,11 @@ namespace modules.data_upload.business
             flashSortIndex p0 = this._model.lineSectionIdToFlashSortIndex(ssidTable[pos]);
             int n_sid_per_page = this._model.sectionsPerPage;
 
-            // Near the end of the table the batch runs to the last entry, but never past the page.
-            return Math.Min(ssidTable.Count - 1, pos + n_sid_per_page - p0.sid - 1);
+            // Near the end of the table the batch simply runs to the last entry.
+            if (pos + n_sid_per_page >= ssidTable.Count)
+                return ssidTable.Count - 1;
+            else
+                return pos + n_sid_per_page - p0.sid - 1;
         }
         #endregion
         #region async page read flash record
