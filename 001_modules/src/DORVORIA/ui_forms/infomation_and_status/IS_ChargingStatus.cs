@@ -16,11 +16,6 @@ namespace DORVORIA.ui_forms.infomation_and_status
     public class IS_ChargingStatus : embed_form.EmbededForm
     {
         private chargingUiManager _charging_ui_mgr;
-        /// <summary>
-        /// Records whether the timer should be running, so rebuildUi can put it back after
-        /// replacing the manager.
-        /// </summary>
-        private bool _timer_started;
 
         private IContainer components;
         private TableLayoutPanel tablayoutpanel_bottom;
@@ -54,7 +49,7 @@ namespace DORVORIA.ui_forms.infomation_and_status
             // Before Load, there is no manager yet, and Load will build one.
             if (!isLoaded)
                 return true;
-            var enabled = _timer_started;
+            var enabled = timer1.Enabled;
             flowLayoutPanel1.SizeChanged -= flow_layout_pnl_size_changed;
             enableTimer(false, 0);
             // chargingUiManager.Dispose leaves its command list registered, so it is removed first.
@@ -62,7 +57,6 @@ namespace DORVORIA.ui_forms.infomation_and_status
             _charging_ui_mgr.Dispose();
             init_charging_ui_mgr();
             _charging_ui_mgr.startTask(enabled);
-            _timer_started = enabled;
             if (enabled) enableTimer(true, 500);
             flowLayoutPanel1.SizeChanged += flow_layout_pnl_size_changed;
             _charging_ui_mgr.onParentSizeChanged();
@@ -72,7 +66,6 @@ namespace DORVORIA.ui_forms.infomation_and_status
         public override void userClose()
         {
             enableTimer(false, 500);
-            _timer_started = false;
             if (_charging_ui_mgr != null)
             {
                 _charging_ui_mgr.startTask(false);
@@ -96,7 +89,6 @@ namespace DORVORIA.ui_forms.infomation_and_status
                 return;
             _charging_ui_mgr.startTask(Visible);
             enableTimer(Visible, 500);
-            _timer_started = Visible;
         }
 
         protected override void Dispose(bool disposing)

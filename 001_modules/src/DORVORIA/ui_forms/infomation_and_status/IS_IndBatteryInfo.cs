@@ -19,11 +19,6 @@ namespace DORVORIA.ui_forms.infomation_and_status
     {
         private indSlaveViewManager _ind_view_mgr;
         private readonly Frmmain _frm_main;
-        /// <summary>
-        /// Records whether the timer should be running, so rebuildUi can put it back after
-        /// replacing the manager.
-        /// </summary>
-        private bool _timer_started;
 
         private IContainer components;
         private TableLayoutPanel tablayoutpanel_bottom;
@@ -72,7 +67,7 @@ namespace DORVORIA.ui_forms.infomation_and_status
             // Before Load, there is no manager yet, and Load will build one.
             if (!isLoaded)
                 return true;
-            var enabled = _timer_started;
+            var enabled = timer1.Enabled;
             flowLayoutPanel1.SizeChanged -= flow_layout_pnl_size_changed;
             enableTimer(false, 0);
             // Dispose also removes the manager's command list.
@@ -83,7 +78,6 @@ namespace DORVORIA.ui_forms.infomation_and_status
                 return false;
             }
             _ind_view_mgr.startTask(enabled);
-            _timer_started = enabled;
             if (enabled) enableTimer(true, 500);
             flowLayoutPanel1.SizeChanged += flow_layout_pnl_size_changed;
             _ind_view_mgr.volViewSizeChanged();
@@ -93,7 +87,6 @@ namespace DORVORIA.ui_forms.infomation_and_status
         public override void userClose()
         {
             enableTimer(false, 500);
-            _timer_started = false;
             if (_ind_view_mgr != null)
             {
                 _ind_view_mgr.startTask(false);
@@ -117,7 +110,6 @@ namespace DORVORIA.ui_forms.infomation_and_status
                 return;
             _ind_view_mgr.startTask(Visible);
             enableTimer(Visible, 500);
-            _timer_started = Visible;
         }
 
         protected override void Dispose(bool disposing)
