@@ -55,8 +55,9 @@ namespace tests.status
         }
     }
 
-    // Lives in the program's AppDomain; every call runs on the main window's UI thread.
-    public class ProgramHost : MarshalByRefObject
+    // Lives in the program's AppDomain; every call runs on the main window's UI thread. Each area
+    // adds its own calls in a part of its own.
+    public partial class ProgramHost : MarshalByRefObject
     {
         private Frmmain _form;
         private Thread _ui;
