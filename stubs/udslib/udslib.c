@@ -6,7 +6,8 @@
  * The device answers UDS requests from a text data file of DID values per node, loaded at
  * uds_init: $UDSLIB_DATA, default udslib_data.txt beside this library. Each line is
  * "<node> <DID> <bytes>", node = host or a slave CanTpChannelId, bytes = hex tokens or
- * "quoted text"; '#' starts a comment.
+ * "quoted text"; '#' starts a comment. "adapter <type>" names the CAN adapter type (CanDeviceType)
+ * that opens; uds_init fails for any other.
  * Services: 10, 11 (the dongle mode decides the run mode byte of DID 2800), 22, 27 (any key),
  * 2E (kept in memory), 2F, 31 (31 01 F0 04 DIDh DIDl has each slave read the DID; the replies come
  * through the rx callback), 34/36/37 downloads (image kept, written to $UDSLIB_DOWNLOAD if set),
@@ -48,6 +49,7 @@ typedef struct {
 typedef void (*appRxIndication)(App_uds_rx_buff_type *);
 
 #define HOST 0x100              /* node id of the controller; slaves use their channel id */
+#define ADAPTER 0x101           /* "adapter <type>" lines: the CAN adapter types that open */
 #define RUN_MODE_AT 11          /* run mode byte in DID 2800 */
 #define CHUNK 512               /* data bytes per 0x36 upload reply */
 
@@ -163,7 +165,7 @@ static int load_data(const char *path)
         }
         dids = realloc(dids, (n_dids + 1) * sizeof *dids);
         did_entry *e = &dids[n_dids++];
-        e->node = strcmp(node, "host") == 0 ? HOST : atoi(node);
+        e->node = strcmp(node, "host") == 0 ? HOST : strcmp(node, "adapter") == 0 ? ADAPTER : atoi(node);
         e->did = did & 0xFFFF;
         e->len = n;
         e->data = malloc(n ? n : 1);
@@ -373,6 +375,9 @@ int uds_init(Can_piParam_Type *p, appRxIndication cb)
     file_name(path, sizeof path, "UDSLIB_DATA", "udslib_data.txt");
     if (load_data(path) < 0)
         return -2;
+    /* another adapter type than the data file names fails as an absent adapter does */
+    if (has_node(ADAPTER) && !find_did(ADAPTER, p->CanDeviceType))
+        return -3;
     /* the config's arrays are freed after the call: keep the channel ids */
     host_ch = p->cantp.rxN && p->cantp.rx ? p->cantp.rx[0].CanTpChannelId : 0;
     n_slaves = 0;
