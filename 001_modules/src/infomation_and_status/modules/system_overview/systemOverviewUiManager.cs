@@ -1,6 +1,7 @@
 /*
- * Coordinates the system overview page. It owns the data manager and the five section views
- * (charger, state, configuration, peak values, cellular unit), all drawn into one flow panel. The
+ * Coordinates the system overview page. It owns the data manager and the six section views
+ * (charger, state, relays, configuration, peak values, cellular unit), all drawn into one flow
+ * panel; the relay cards sit in a panel of their own that the relay view sizes. The
  * command list built from the data manager's local commands is registered with the shared command
  * manager by startTask(true) and removed by startTask(false). Each update then collects the
  * responses, lets the data manager parse them and has every section redraw from it. setup and
@@ -29,6 +30,7 @@ namespace infomation_and_status.modules.system_overview
         private readonly overViewSystemStateUi _status_ui;
         private readonly overViewBattPeakInfomationUi _peak_ui;
         private readonly dtuStatusAndDiagsysUi _dtu_ui;
+        private readonly overViewRelayUi _relay_ui;
         private readonly FlowLayoutPanel _parent;
         private readonly udsCmdList _cmd_list;
         private readonly udsCmdListManager _cmd_list_mgr;
@@ -41,6 +43,7 @@ namespace infomation_and_status.modules.system_overview
             _status_ui = new overViewSystemStateUi();
             _peak_ui = new overViewBattPeakInfomationUi();
             _dtu_ui = new dtuStatusAndDiagsysUi();
+            _relay_ui = new overViewRelayUi();
 
             _parent = parent;
             _cmd_list_mgr = udsCmdListManager.getInstance();
@@ -68,6 +71,9 @@ namespace infomation_and_status.modules.system_overview
             }
             _charge_and_vc_mgr.setup(_parent, null);
             _status_ui.setup(_parent, null);
+            var relayPanel = new FlowLayoutPanel { Anchor = AnchorStyles.Left | AnchorStyles.Right, BackColor = _parent.BackColor };
+            _relay_ui.setup(relayPanel);
+            _parent.Controls.Add(relayPanel);
             _config_ui.setup(_parent, null);
             _peak_ui.setup(_parent, null);
             _dtu_ui.setup(_parent, null);
@@ -115,6 +121,7 @@ namespace infomation_and_status.modules.system_overview
             _charge_and_vc_mgr.update(_data_mgr);
             _config_ui.update(_data_mgr);
             _status_ui.update(_data_mgr);
+            _relay_ui.update(_data_mgr);
             _peak_ui.update(_data_mgr);
             _dtu_ui.update(_data_mgr);
         }
