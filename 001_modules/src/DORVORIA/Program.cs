@@ -78,7 +78,7 @@ namespace DORVORIA
         private static Boolean test_can_open(UDSComm udsComm)
         {
             String caption = ResourceCulture.GetString("PRODULT_NAME");
-            String messageText = "FIXME";
+            String messageText = ResourceCulture.GetString("CAN_OPEN_FAIL_MESSAGE");
             UDSWrapper.Can_piParam_Type_Json can_config = Frmmain.load_can_config_file();
 
             while (true)

@@ -499,7 +499,7 @@ namespace DORVORIA
             if (!bcuUpdated || !slaveUpdated)
             {
                 this.heartProcess.stopHeartThread();
-                string caption = "FIXME";
+                string caption = ResourceCulture.GetString("PRODULT_NAME");
                 MessageBox.Show(ResourceCulture.GetString("EXITING_UPON_CONFIG_ERROR"), caption);
                 this.Close();
                 return;
