@@ -34,7 +34,7 @@ namespace tests.status
         public static T create<T>()
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
-            var domain = AppDomain.CreateDomain(typeof(T).Name, null, new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = dir + "tests.dll.config" });
+            var domain = AppDomain.CreateDomain(typeof(T).Name, null, new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile });
             return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
         }
 
