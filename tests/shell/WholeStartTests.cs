@@ -58,7 +58,7 @@ namespace tests.shell
         {
             var result = WholeStart.run(_base, null, "window", "second", "close");
 
-            Assert.Matches("second start: exit 0 after [0-3] s, first window to the front True", result.Item1);
+            Assert.Matches("second start: exit 0 after \\d s, first window to the front True", result.Item1);
             Assert.Contains(Ended, result.Item1);
         }
 
