@@ -71,7 +71,7 @@ namespace infomation_and_status.modules.system_overview
             }
             _charge_and_vc_mgr.setup(_parent, null);
             _status_ui.setup(_parent, null);
-            var relayPanel = new FlowLayoutPanel { Anchor = AnchorStyles.Left | AnchorStyles.Right, BackColor = _parent.BackColor };
+            var relayPanel = new FlowLayoutPanel { Anchor = AnchorStyles.Left | AnchorStyles.Right };
             _relay_ui.setup(relayPanel);
             _parent.Controls.Add(relayPanel);
             _config_ui.setup(_parent, null);
