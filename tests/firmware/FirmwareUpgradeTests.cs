@@ -34,9 +34,11 @@ namespace tests.firmware
             Environment.SetEnvironmentVariable("UDSLIB_DOWNLOAD", _download);
         }
 
+        // back to the overview once the page has unlocked the root tabs (a failed burn unlocks them
+        // after its status text shows)
         public void Dispose()
         {
-            _host.select(OverviewTab);
+            poll(() => { _host.select(OverviewTab); return _host.selected_root(); }, tab => tab == OverviewTab);
             Environment.SetEnvironmentVariable("UDSLIB_DOWNLOAD", null);
             Directory.Delete(_dir, true);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 using uds_comm.interop;
@@ -49,7 +50,7 @@ namespace tests.shell
             }
             finally
             {
-                Directory.Delete(dir, true);
+                Process.Start("rm", "-rf " + dir).WaitForExit();
             }
         }
 
@@ -111,7 +112,7 @@ namespace tests.shell
             }
             finally
             {
-                Directory.Delete(dir, true);
+                Process.Start("rm", "-rf " + dir).WaitForExit();
             }
         }
     }
