@@ -152,8 +152,8 @@ namespace modules.parameter_calibration.view
             }
 
             List<string> strList = new List<string>();
-            strList.Add(_charge_discharge_efficiency._charge_efficiency.ToString());
-            strList.Add(_charge_discharge_efficiency._discharge_efficiency.ToString());
+            strList.Add(_charge_discharge_efficiency._charge_efficiency.ValueStringNoUnit);
+            strList.Add(_charge_discharge_efficiency._discharge_efficiency.ValueStringNoUnit);
 
             // The record reads its two values from the start of strList, charge first and
             // discharge second, matching the order they were added above.
