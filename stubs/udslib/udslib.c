@@ -12,6 +12,8 @@
  * through the rx callback), 34/36/37 downloads (image kept, written to $UDSLIB_DOWNLOAD if set),
  * 35/36/37 uploads from $UDSLIB_MEMORY (default udslib_memory.bin beside this library), 3E.
  * Anything else gets 7F SID NRC.
+ * A session change (10) has 2E refused until 27 gives the key; a reset opens it again. The forces
+ * that 2F keeps show in the status DIDs 0905 (HLSS) and 0962 (e-lock).
  */
 #define _GNU_SOURCE
 #include <stdint.h>
@@ -65,6 +67,7 @@ static int n_slaves;
 static int dongle_mode = 1;     /* run mode the next 11 01 enters */
 static uint32_t seed;
 static int seed_given;
+static int write_locked;        /* 2E refused: a session change (10) without the key (27) since */
 static int xfer;                /* 0 none, 0x34 download, 0x35 upload */
 static uint8_t xfer_seq;
 static uint8_t *up_data;
@@ -252,6 +255,7 @@ static int answer(int node, const uint8_t *req, int len, uint8_t *out)
     case 0x10:                                      /* session control */
         if (len != 2) return neg(out, sid, 0x13);
         if (req[1] < 1 || req[1] > 3) return neg(out, sid, 0x12);
+        write_locked = 1;
         n = pos(out, req, 1);
         memcpy(out + n, "\x00\x32\x01\xF4", 4);     /* P2 50 ms, P2* 5 s */
         return n + 4;
@@ -263,7 +267,7 @@ static int answer(int node, const uint8_t *req, int len, uint8_t *out)
         else return neg(out, sid, 0x12);
         if ((e = find_did(HOST, 0x2800)) && e->len > RUN_MODE_AT)
             e->data[RUN_MODE_AT] = (uint8_t)n;
-        seed_given = 0;
+        seed_given = write_locked = 0;
         xfer = 0;
         return pos(out, req, 1);
     case 0x22:                                      /* read DID */
@@ -275,6 +279,7 @@ static int answer(int node, const uint8_t *req, int len, uint8_t *out)
     case 0x2E:                                      /* write DID, kept in memory */
         if (len < 4) return neg(out, sid, 0x13);
         if (!e) return neg(out, sid, 0x31);
+        if (write_locked) return neg(out, sid, 0x33);
         if (len - 3 > e->len) {
             e->data = realloc(e->data, len - 3);
             e->len = len - 3;
@@ -292,7 +297,7 @@ static int answer(int node, const uint8_t *req, int len, uint8_t *out)
             return n + 4;
         }
         if (!seed_given) return neg(out, sid, 0x24);
-        seed_given = 0;                             /* any key is accepted */
+        seed_given = write_locked = 0;              /* any key is accepted */
         return pos(out, req, 1);
     case 0x2F:                                      /* I/O control: 00 release, 03 id cmd */
         if (len < 4) return neg(out, sid, 0x13);
@@ -303,6 +308,10 @@ static int answer(int node, const uint8_t *req, int len, uint8_t *out)
             e->data[req[4]] = req[5];
         else
             return neg(out, sid, 0x31);
+        /* the status DIDs report the forces kept: command 1 close -> 2, 2 break off -> 1 */
+        did_entry *s = find_did(HOST, did == 0x0918 ? 0x0905 : did == 0x0968 ? 0x0962 : 0);
+        for (n = 0; s && n < e->len && n < s->len; n++)
+            s->data[n] = e->data[n] == 1 ? 2 : e->data[n] == 2 ? 1 : 0;
         return pos(out, req, 3);
     case 0x31:                                      /* routines F001..F006 */
         if (len < 4) return neg(out, sid, 0x13);
@@ -380,7 +389,7 @@ int uds_init(Can_piParam_Type *p, appRxIndication cb)
         slave_ch[n_slaves++] = p->cantp.rx[i].CanTpChannelId;
     rx_cb = cb;
     dongle_mode = 1;
-    seed_given = 0;
+    seed_given = write_locked = 0;
     xfer = 0;
     started = 1;
     return 0;
