@@ -45,8 +45,10 @@ namespace tests.status
             Assert.Equal(on, poll(() => _host.shown("btnRead"), v => v == on, 30000));
         }
 
+        // runs the job in calibration mode, then leaves it and shows the page that was shown before
         private void in_calibration_mode(Action job)
         {
+            int tab = _host.root_tab();
             calibration_mode(true);
             try
             {
@@ -55,6 +57,7 @@ namespace tests.status
             finally
             {
                 calibration_mode(false);
+                _host.select(tab);
             }
         }
 
@@ -189,21 +192,31 @@ namespace tests.status
         [Fact]
         public void force_control_shows_the_forced_state_and_cancel_returns_it()
         {
+            int tab = _host.root_tab();
             _host.open_force_control();
-            // the lock, the controller's 4 HSS + 2 LSS, then 2 HSS per slave
-            Assert.Equal("2# BMU HSS2", poll(() => _host.force_cell(11, 0), v => v == "2# BMU HSS2"));
-            Assert.Equal("HSS1", _host.force_cell(2, 0));
-            Assert.Equal(L("NO_FORCE_CONTROL"), poll(() => _host.force_cell(2, 3), v => v == L("NO_FORCE_CONTROL")));
+            try
+            {
+                // the lock, the controller's 4 HSS + 2 LSS, then 2 HSS per slave
+                Assert.Equal("2# BMU HSS2", poll(() => _host.force_cell(11, 0), v => v == "2# BMU HSS2"));
+                Assert.Equal("HSS1", _host.force_cell(2, 0));
+                Assert.Equal(L("NO_FORCE_CONTROL"), poll(() => _host.force_cell(2, 3), v => v == L("NO_FORCE_CONTROL")));
 
-            _host.force(2, 1);
-            Assert.Equal(L("FORCE_CONTROL_CLOSE"), poll(() => _host.force_cell(2, 3), v => v == L("FORCE_CONTROL_CLOSE")));
-            _host.force(1, 2);
-            Assert.Equal(L("FORCE_CONTROL_BREAK_OFF"), poll(() => _host.force_cell(1, 3), v => v == L("FORCE_CONTROL_BREAK_OFF")));
+                _host.force(2, 1);
+                Assert.Equal(L("FORCE_CONTROL_CLOSE"), poll(() => _host.force_cell(2, 3), v => v == L("FORCE_CONTROL_CLOSE")));
+                _host.force(1, 2);
+                Assert.Equal(L("FORCE_CONTROL_BREAK_OFF"), poll(() => _host.force_cell(1, 3), v => v == L("FORCE_CONTROL_BREAK_OFF")));
 
-            _host.force(2, 0);
-            _host.force(1, 0);
-            Assert.Equal(L("NO_FORCE_CONTROL"), poll(() => _host.force_cell(2, 3), v => v == L("NO_FORCE_CONTROL")));
-            Assert.Equal(L("NO_FORCE_CONTROL"), poll(() => _host.force_cell(1, 3), v => v == L("NO_FORCE_CONTROL")));
+                _host.force(2, 0);
+                _host.force(1, 0);
+                Assert.Equal(L("NO_FORCE_CONTROL"), poll(() => _host.force_cell(2, 3), v => v == L("NO_FORCE_CONTROL")));
+                Assert.Equal(L("NO_FORCE_CONTROL"), poll(() => _host.force_cell(1, 3), v => v == L("NO_FORCE_CONTROL")));
+            }
+            finally
+            {
+                _host.transmit(new byte[] { 0x2F, 0x09, 0x18, 0x00 });
+                _host.transmit(new byte[] { 0x2F, 0x09, 0x68, 0x00 });
+                _host.select(tab);
+            }
         }
     }
 }

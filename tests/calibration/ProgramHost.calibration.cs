@@ -61,6 +61,11 @@ namespace tests.status
             });
         }
 
+        public int root_tab()
+        {
+            return ui(() => field<C1.Win.C1Command.C1DockingTab>("c1TabCtrl").SelectedIndex);
+        }
+
         public uds_comm.UDSDIDQueryBCUBasicState.HostRunModeEnum run_mode()
         {
             return ui(() => _form.getHeartProcessor().hostRunMode);
