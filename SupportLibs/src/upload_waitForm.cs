@@ -130,7 +130,9 @@ namespace AnimatedProgressIndicator
             tmrRefresh.Enabled = false;
             if (_shown && !IsDisposed && Visible)
             {
-                Close();
+                // Ends the modal loop even while a later wait dialog is open over this one: Mono
+                // ignores Close on the form that dialog has disabled.
+                DialogResult = DialogResult.Cancel;
             }
         }
 
