@@ -599,8 +599,8 @@ namespace DORVORIA.ui_forms.data_upload
         }
 
         /// <summary>
-        /// Closes the conversion wait dialog and tells the user whether the worker finished or was
-        /// cancelled or failed. Reading is unpaused afterwards.
+        /// Closes the conversion wait dialog and tells the user whether the conversion succeeded or
+        /// was cancelled or failed. Reading is unpaused afterwards.
         /// </summary>
         private void user_data_export_to_xlsx_finished(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -613,7 +613,7 @@ namespace DORVORIA.ui_forms.data_upload
                 bool convert_success = (bool)result[0];
                 string folder_path = (string)result[1];
                 string xlsx_file_path = (string)result[2];
-                MessageBox.Show(ResourceCulture.GetString("HISTORY_DATA_SAVED_COMPLETE"), prodText);
+                MessageBox.Show(ResourceCulture.GetString(convert_success ? "HISTORY_DATA_SAVED_COMPLETE" : "HISTORY_DATA_SAVED_OPERATION_CANCEL"), prodText);
             }
             else
             {
@@ -782,7 +782,7 @@ namespace DORVORIA.ui_forms.data_upload
                 bool convert_success = (bool)result[0];
                 string folder_path = (string)result[1];
                 string xlsx_file_path = (string)result[2];
-                MessageBox.Show(ResourceCulture.GetString("HISTORY_DATA_SAVED_COMPLETE"),
+                MessageBox.Show(ResourceCulture.GetString(convert_success ? "HISTORY_DATA_SAVED_COMPLETE" : "HISTORY_DATA_SAVED_OPERATION_CANCEL"),
                     prodText);
             }
             else
@@ -895,8 +895,8 @@ namespace DORVORIA.ui_forms.data_upload
         }
         /// <summary>
         /// Runs on a worker thread. It passes four arguments to csv_to_xls.exe: the CSV folder, the
-        /// .xlsx path, the comma-joined record type names, and the grid's member type list. The
-        /// last three get a leading space before escaping.
+        /// .xlsx path, the comma-joined record type names, and the grid's member type list, each
+        /// as it is (a leading space made the .xlsx path relative under Mono).
         /// </summary>
         private void bgworker_xlsx_export(object sender, DoWorkEventArgs e)
         {
@@ -908,11 +908,11 @@ namespace DORVORIA.ui_forms.data_upload
             Thread.Sleep(300);
             bool convert_success = true;
 
-            string csv_to_xls_cli_path = string.Format("{0}csv_to_xls\\csv_to_xls.exe", Program.appBasePath);
+            string csv_to_xls_cli_path = Path.Combine(Program.appBasePath, "csv_to_xls", "csv_to_xls.exe");
             var dirOrFile = string.Format("{0}", csvDirPathStr);
-            var saveFileName = string.Format(" {0}", xlsxFilePath);
-            var typeList = string.Format(" {0}", build_order_list_string());
-            var param = string.Format(" {0}", typeListStr);
+            var saveFileName = string.Format("{0}", xlsxFilePath);
+            var typeList = string.Format("{0}", build_order_list_string());
+            var param = string.Format("{0}", typeListStr);
 
             string argument = argumentCombine.escapeArguments(new string[] { dirOrFile, saveFileName, typeList, param });
             Trace.WriteLine(argument);
@@ -947,9 +947,10 @@ namespace DORVORIA.ui_forms.data_upload
                 try
                 {
                     // Waits up to 900000 ms, which is 15 minutes. On timeout, reading ExitCode
-                    // throws because the process has not exited, and the catch reports failure.
+                    // throws because the process has not exited, and the catch reports failure;
+                    // a converter that ends with an error code fails too.
                     convert_success = proc.WaitForExit(900000);
-                    var code = proc.ExitCode;
+                    convert_success = convert_success && proc.ExitCode == 0;
                     proc.Close();
                 }
                 catch (Exception)
@@ -968,8 +969,8 @@ namespace DORVORIA.ui_forms.data_upload
         }
         /// <summary>
         /// Names each record type by its trimmed Description attribute, falling back to the class
-        /// name. For example, a type described as " Alarm " and an undescribed type RecB give
-        /// "Alarm,RecB".
+        /// name, localised as csvWriter names the CSV files, so that csv_to_xls finds each name in
+        /// a file name. For example, a type described as " Alarm " gives the text of "Alarm".
         /// </summary>
         private string build_order_list_string()
         {
@@ -979,7 +980,7 @@ namespace DORVORIA.ui_forms.data_upload
                 var type = recordType.GetType();
                 var cusAttribute = type.GetCustomAttributes(typeof(DescriptionAttribute), true).SingleOrDefault() as DescriptionAttribute;
                 var typeDescription = cusAttribute != null && cusAttribute.Description.Trim().Length > 0 ? cusAttribute.Description.Trim() : type.Name;
-                list.Add(typeDescription);
+                list.Add(ResourceCulture.GetString(typeDescription));
             }
             return string.Join(",", list);
         }

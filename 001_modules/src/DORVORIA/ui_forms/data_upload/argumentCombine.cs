@@ -1,8 +1,9 @@
 /*
  * Builds one Windows command-line string from raw argument values so that each value parses back
  * unchanged. Backslashes are doubled only where they come before a quote, quotes are escaped, and
- * values holding spaces or tabs are wrapped in quotes. The params overload escapes each value this
- * way and joins them with single spaces.
+ * values holding spaces, tabs or backslashes are wrapped in quotes (Mono splits the string as a
+ * shell does, where an unquoted backslash escapes the next character). The params overload
+ * escapes each value this way and joins them with single spaces.
  */
 namespace DORVORIA.ui_forms.data_upload
 {
@@ -33,6 +34,7 @@ namespace DORVORIA.ui_forms.data_upload
                     switch (ch)
                     {
                         case '\\':
+                            shouldQuote = true;
                             backslashCount++;
                             s.Append('\\');
                             break;

@@ -1,8 +1,8 @@
 /*
  * Writes objects as comma-separated rows into one CSV file per record type. The constructor names
  * the file and opens it. The first addObject call writes the header row and then its row, and each
- * later call writes only a row. Header cells come from the names set with setUserHead or, if none
- * are set, from dataUploadRecordExportSupport, and each is passed through
+ * later call writes only a row. Header cells are the names set with setUserHead, as given, or, if
+ * none are set, the names from dataUploadRecordExportSupport, each passed through
  * ResourceCulture.GetString. Cell values come from parseObjectValue. Every cell goes through
  * write, which adds quotes where needed. Dispose flushes and closes the file.
  */
@@ -131,8 +131,9 @@ namespace modules.data_upload.data_parsing
         }
 
         /// <summary>
-        /// User names take priority. Otherwise the names come from parseObjectOrderAttribName for
-        /// this first object.
+        /// User names take priority and are written as given, being display text already (the
+        /// alarm writer's are localised). Otherwise the names come from parseObjectOrderAttribName
+        /// for this first object.
         /// </summary>
         protected List<object> write_object_head(object objToAdd)
         {
@@ -143,7 +144,11 @@ namespace modules.data_upload.data_parsing
                 return records2;
             } 
             
-            this.write_head(this._user_header_list);
+            for (int i = 0; i < this._user_header_list.Count; i++)
+            {
+                if (i > 0) { this._writer.Write(this._delimiter); }
+                this.write(this._user_header_list[i].ToString());
+            }
             return this._user_header_list;
         }
         
