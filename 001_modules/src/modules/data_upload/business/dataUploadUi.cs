@@ -130,8 +130,9 @@ namespace modules.data_upload.business
 
         #region event handlers
         /// <summary>
-        /// Event2 carries range-read batches and Event carries page-read batches; both are raised
-        /// through BeginInvoke, so handlers run on thread-pool threads, not the UI thread.
+        /// Event2 carries range-read batches, raised on the reading worker's thread, and Event
+        /// carries page-read batches, raised through BeginInvoke; either way handlers run off the
+        /// UI thread.
         /// </summary>
         public event EventHandler onFlashDataParseRecordEvent2;
         public event EventHandler onFlashDataParseRecordEvent;
@@ -439,10 +440,11 @@ namespace modules.data_upload.business
         }
 
         /// <summary>
-        /// Finds the start section for a left date by walking the milestones backward. With
-        /// milestone times 100, 200, 300 and dt32Left = 250, index 2 fails (250 &lt; 300), and
-        /// index 1 passes (250 &gt; 100 and 250 &gt;= 200), giving the section at milestone 1; a
-        /// date at or before the first milestone returns sectionIdMin.
+        /// Finds the start section for a left date by walking the milestones backward to the last
+        /// one at or before the date. With milestone times 100, 200, 300 and dt32Left = 250, index
+        /// 2 fails (250 &lt; 300) and index 1 passes (250 &gt;= 200), giving the section at
+        /// milestone 1; dt32Left = 150 gives milestone 0; a date at or before the first milestone
+        /// returns sectionIdMin.
         /// </summary>
         private static int range_read_get_left_ssid(flashPartitionModel model, flashPageDataList fpdl, uint dt32Left)
         {
@@ -456,14 +458,11 @@ namespace modules.data_upload.business
             if (dt32Left <= mileStones[0].Value)
                 return ssidLeft;
 
-            // If no index breaks, ssidLeft keeps the value assigned at index 1, the last one the
-            // loop visits.
-            for (int i = mileStones.Count - 1; i > 0; i--)
+            for (int i = mileStones.Count - 1; i >= 0; i--)
             {
                 ssidLeft = model.flashSortIndexToLineSectionId(mileStones[i].Key);
                 uint cursor = mileStones[i].Value;
-                uint left = mileStones[i - 1].Value;
-                if (dt32Left > left && dt32Left >= cursor)
+                if (dt32Left >= cursor)
                     break;
             }
 
@@ -472,8 +471,8 @@ namespace modules.data_upload.business
 
         /// <summary>
         /// Mirror of the left search. No milestones, or a date at or after the last milestone,
-        /// returns sectionIdMax; otherwise it walks forward and stops at the first index whose next
-        /// milestone lies before the date, ending on index Count - 2 if none does.
+        /// returns sectionIdMax; otherwise it walks forward to the first milestone after the date,
+        /// so the block holding the date is read to its end.
         /// </summary>
         private static int range_read_get_right_ssid(flashPartitionModel model, flashPageDataList fpdl, uint dt32Right)
         {
@@ -487,12 +486,11 @@ namespace modules.data_upload.business
             if (dt32Right >= mileStones[mileStones.Count - 1].Value)
                 return ssidRight;
 
-            for (int i = 0; i < mileStones.Count - 1; i++)
+            for (int i = 0; i < mileStones.Count; i++)
             {
                 ssidRight = model.flashSortIndexToLineSectionId(mileStones[i].Key);
                 uint cursor = mileStones[i].Value;
-                uint right = mileStones[i + 1].Value;
-                if (dt32Right > right && dt32Right >= cursor)
+                if (dt32Right < cursor)
                     break;
             }
 
@@ -1306,7 +1304,9 @@ namespace modules.data_upload.business
         }
 
         /// <summary>
-        /// Same dispatch as the page-read event, used by the range read.
+        /// Used by the range read. Unlike the page-read event, each subscriber is called in turn
+        /// and waited for, so the batches reach the exporter in order and before the read's
+        /// completion handler closes it.
         /// </summary>
         internal void flash_data_parse_record_notify2(flashDataParseRecordEventArgs args)
         {
@@ -1315,7 +1315,7 @@ namespace modules.data_upload.business
 
             foreach (EventHandler d in this.onFlashDataParseRecordEvent2.GetInvocationList())
             {
-                d.BeginInvoke(this, args, null, null);
+                d(this, args);
             }
         }
 
