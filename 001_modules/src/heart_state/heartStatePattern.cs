@@ -107,6 +107,9 @@ namespace heart_state
                     return;
                 }
                 _dev_model = devModel ?? current_dev_model();
+                // The mode may have changed while stopped (data mode), so the new thread reports
+                // the one it finds.
+                _host_run_mode = UDSDIDQueryBCUBasicState.HostRunModeEnum.not_availble;
                 _cts = new CancellationTokenSource();
                 CancellationToken token = _cts.Token;
                 _thread = new Thread(() => heart_process(token)) { IsBackground = true, Name = "heartStatePattern" };

@@ -36,11 +36,12 @@ namespace modules.data_upload.data_process
         }
 
         /// <summary>
-        /// Creates a new raw-data log in the same folder as the bin-search dump.
+        /// Creates a new raw-data log in the dump folder of the program's application data (the
+        /// bin-search dump's system root has no path under Mono).
         /// </summary>
         public void createDumpFile()
         {
-            string dir = Path.GetPathRoot(Environment.SystemDirectory) + "udan_history_data_dump\\";
+            string dir = DORVORIA.Program.systemApplicationDataPathAppSub + "udan_history_data_dump\\";
             if (!Directory.Exists(dir))
             {
                 Directory.CreateDirectory(dir);
