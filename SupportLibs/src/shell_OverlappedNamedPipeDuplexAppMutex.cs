@@ -2,8 +2,9 @@
  * One-instance guard over a named pipe (byte mode). The running instance starts the server: each
  * client that connects and sends a byte gets one byte back and then raises the server handler (on
  * the listener thread). A new instance starts the client: it tries to connect for a short time, sends a
- * byte, and raises the client handler when the server answers. Both work on background threads,
- * so neither keeps the process alive.
+ * byte, and raises the client handler when the server answers; startClient waits for that attempt
+ * (a slow first start of the pipe code must not outlast the caller's wait for the handler). Both
+ * work on background threads, so neither keeps the process alive.
  */
 using System;
 using System.IO.Pipes;
@@ -48,6 +49,7 @@ namespace overlapped_namepipe.duplex
         {
             Thread t = new Thread(client_run) { IsBackground = true, Name = "app mutex client" };
             t.Start();
+            t.Join(ConnectTimeoutMs * 20);
         }
 
         public void stopClient()

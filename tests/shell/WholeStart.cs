@@ -134,6 +134,8 @@ namespace tests.shell
                     using (var p = Process.Start(new ProcessStartInfo("mono", "DORVORIA.exe") { UseShellExecute = false }))
                     {
                         var ended = p.WaitForExit(20000);
+                        if (!ended)
+                            p.Kill();
                         Console.WriteLine("second start: exit {0} after {1} s, first window to the front {2}", ended ? p.ExitCode.ToString() : "none",
                             watch.Elapsed.TotalSeconds.ToString("0"), toFront.WaitOne(5000));
                     }
