@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using tests.status;
@@ -150,6 +151,27 @@ namespace tests.history
             finally
             {
                 _host.transmit(new byte[] { 0x2E, 0x13, 0x05, 0x00, 0x00, 0, 0, 0, 0, 0, 0 });
+            }
+        }
+
+        // a controller that never reports the data mode (its state holds no run mode byte), in a
+        // program of its own: the timeout message
+        [Fact]
+        public void a_device_that_does_not_enter_data_mode_ends_in_its_message()
+        {
+            var folder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            var data = Path.GetTempFileName();
+            File.WriteAllText(data, Regex.Replace(File.ReadAllText(folder + "udslib_data.txt"), "(?m)^(host 2800 .*) 01$", "$1"));
+            try
+            {
+                var result = tests.shell.WholeStart.run(folder, data, "window", "tab:" + HistoryTab, "box", "sleep:8000", "close");
+
+                Assert.Contains("box: " + L("PRODULT_NAME") + ": " + L("WAIT_TO_ENTER_DATA_MODE_TIMEOUT"), result.Item1);
+                Assert.Equal(0, result.Item2);
+            }
+            finally
+            {
+                File.Delete(data);
             }
         }
 

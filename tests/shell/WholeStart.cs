@@ -140,6 +140,9 @@ namespace tests.shell
                             watch.Elapsed.TotalSeconds.ToString("0"), toFront.WaitOne(5000));
                     }
                     break;
+                case "sleep":  // a pause of the user's, in ms
+                    Thread.Sleep(int.Parse(step[1]));
+                    break;
                 case "close":
                     main_form().Invoke((Action)(() => main_form().Close()));
                     break;
