@@ -60,6 +60,12 @@ namespace tests.firmware
                 Convert.ToUInt32(t[0], 16), t.Skip(1).Select(h => Convert.ToByte(h, 16)).ToArray())).ToList();
         }
 
+        // shows the page once no other page locks the root tabs
+        private void show_page()
+        {
+            Assert.Equal(FirmwareTab, poll(() => { _host.select(FirmwareTab); return _host.selected_root(); }, tab => tab == FirmwareTab));
+        }
+
         private string burn_message()
         {
             return poll(() => _host.fw_take_message(), m => m != null, 60000);
@@ -75,7 +81,7 @@ namespace tests.firmware
         [Fact]
         public void local_burn_converts_the_s19_and_flashes_driver_then_image_and_a_broken_s19_is_refused()
         {
-            _host.select(FirmwareTab);
+            show_page();
             var device = new[] { "BCU-2S", L("READY"), "424355000001", "BCU-FW-0001", "BOM-BCU-0001", "1.0.2", "", "" };
             Assert.Equal(device, poll(() => _host.fw_table("_table_local_bcu_info"), v => v.SequenceEqual(device)));
 
@@ -122,7 +128,7 @@ namespace tests.firmware
                 Assert.StartsWith("s3server listening", server.StandardOutput.ReadLine());
                 server.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
                 var results_before = File.Exists(results) ? File.ReadAllLines(results).Length : 0;
-                _host.select(FirmwareTab);
+                show_page();
                 poll(() => _host.fw_table("_table_local_bcu_info")[2], h => h == "424355000001");
 
                 _host.fw_click("btnLogin");

@@ -68,9 +68,11 @@ namespace tests.status
             return ui(() => fw_field<Label>("lblBurnStatus").Text);
         }
 
-        // clicks a button of the page; a dialog it opens keeps running while the test answers it
+        // clicks a button of the page once it is enabled, as a user does; a dialog it opens keeps
+        // running while the test answers it
         public void fw_click(string button)
         {
+            ProgramFixture.poll(() => ui(() => fw_field<Button>(button).Enabled), enabled => enabled);
             ui(() => _form.BeginInvoke((Action)(() => fw_field<Button>(button).PerformClick())));
         }
 

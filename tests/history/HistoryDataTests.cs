@@ -16,7 +16,7 @@ namespace tests.history
     // records of stubs/udslib/udslib_memory.txt: one run from 07:00:00 to 07:34:50 on 2024-05-01,
     // voltages and temperatures every 10 s, peaks and state every minute.
     [Collection("program")]
-    public class HistoryDataTests
+    public class HistoryDataTests : IDisposable
     {
         private const int OverviewTab = 0, HistoryTab = 5;
         private static readonly DateTime Day = new DateTime(2024, 5, 1);
@@ -26,6 +26,11 @@ namespace tests.history
         {
             _host = program.Host;
             _host.watch_dialogs();
+        }
+
+        public void Dispose()
+        {
+            _host.stop_watching_dialogs();
         }
 
         private string run_mode()

@@ -61,6 +61,17 @@ namespace tests.status
             });
         }
 
+        // stops the watcher, so that the other pages' tests answer their own dialogs
+        public void stop_watching_dialogs()
+        {
+            ui(() =>
+            {
+                _dialogs?.Dispose();
+                _dialogs = null;
+                return 0;
+            });
+        }
+
         // the texts of the message boxes closed so far
         public string[] messages()
         {
