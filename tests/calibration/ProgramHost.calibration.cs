@@ -144,9 +144,9 @@ namespace tests.status
             });
         }
 
-        private Form wait_form(string typeName)
+        private Form wait_form(string typeName, int seconds = 15)
         {
-            var end = DateTime.Now.AddSeconds(15);
+            var end = DateTime.Now.AddSeconds(seconds);
             Form f;
             while ((f = ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == typeName && x.Visible))) == null)
             {
@@ -157,9 +157,9 @@ namespace tests.status
         }
 
         // waits for the message box, closes it and returns its text
-        public string take_message()
+        public string take_message(int seconds = 15)
         {
-            var box = wait_form("MessageBoxForm");
+            var box = wait_form("MessageBoxForm", seconds);
             return ui(() =>
             {
                 var text = (string)box.GetType().GetField("msgbox_text", Private).GetValue(box);

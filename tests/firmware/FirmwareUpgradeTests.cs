@@ -68,13 +68,13 @@ namespace tests.firmware
 
         private string burn_message()
         {
-            return poll(() => _host.fw_take_message(), m => m != null, 60000);
+            return _host.take_message(60);
         }
 
         private void choose_file(string path)
         {
             _host.fw_click("btnLocal");
-            Assert.True(poll(() => _host.fw_choose_file(path), ok => ok), "no file dialog");
+            _host.choose_file(path);
             Assert.Equal(path, poll(() => _host.fw_grid_text(1, 0), t => t == path));
         }
 
@@ -132,11 +132,11 @@ namespace tests.firmware
                 poll(() => _host.fw_table("_table_local_bcu_info")[2], h => h == "424355000001");
 
                 _host.fw_click("btnLogin");
-                Assert.True(poll(() => _host.fw_enter_login("demo", "wrong"), ok => ok), "no login dialog");
-                Assert.Equal("Wrong user name or password", poll(() => _host.fw_take_message(), m => m != null));
+                _host.fw_enter_login("demo", "wrong");
+                Assert.Equal("Wrong user name or password", _host.take_message());
 
                 _host.fw_click("btnLogin");
-                Assert.True(poll(() => _host.fw_enter_login("demo", "demo123"), ok => ok), "no login dialog");
+                _host.fw_enter_login("demo", "demo123");
                 Assert.Contains("Demo bus pack", poll(() => _host.fw_table("_table_project_info"), v => v.Contains("Demo bus pack")));
                 Assert.Equal("BCU-FW-0002", _host.fw_grid_text(1, 1));
 

@@ -9,8 +9,8 @@ using modules.http_business;
 
 namespace tests.status
 {
-    // The firmware upgrade page: its buttons pressed as a click does, and the dialogs they open
-    // (file, login, message box) answered as a user does.
+    // The firmware upgrade page: its buttons pressed as a click does, and the login dialog answered
+    // as a user does (the file dialog and message boxes as the calibration part answers them).
     public partial class ProgramHost
     {
         private firmwareUpgradeForm fw_form()
@@ -76,51 +76,16 @@ namespace tests.status
             ui(() => _form.BeginInvoke((Action)(() => fw_field<Button>(button).PerformClick())));
         }
 
-        private Form open_form(Func<Form, bool> match)
-        {
-            return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
-        }
-
-        // "LOCAL_BURN": the file dialog gets the path typed in and Open
-        public bool fw_choose_file(string path)
-        {
-            return ui(() =>
-            {
-                var dialog = open_form(f => f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm");
-                if (dialog == null)
-                    return false;
-                var file_dialog = private_field<CommonDialog>(dialog, "owner");
-                private_field<ComboBox>(file_dialog, "fileNameComboBox").Text = path;
-                private_field<Button>(file_dialog, "openSaveButton").PerformClick();
-                return true;
-            });
-        }
-
         // "NETWORK_BURN": the login dialog gets the user name and password and OK
-        public bool fw_enter_login(string user, string password)
+        public void fw_enter_login(string user, string password)
         {
-            return ui(() =>
+            var dialog = wait_form("FirmwareUpgradeLoginForm");
+            ui(() =>
             {
-                var dialog = open_form(f => f is FirmwareUpgradeLoginForm);
-                if (dialog == null)
-                    return false;
                 private_field<TextBox>(dialog, "txtUserName").Text = user;
                 private_field<TextBox>(dialog, "txtUserPwd").Text = password;
                 private_field<Button>(dialog, "btnOk").PerformClick();
-                return true;
-            });
-        }
-
-        // the text of the open message box, which is then closed with OK; null if none is open
-        public string fw_take_message()
-        {
-            return ui(() =>
-            {
-                var box = open_form(f => f.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm");
-                if (box == null)
-                    return null;
-                private_field<Button[]>(box, "buttons")[0].PerformClick();
-                return private_field<string>(box, "msgbox_text");
+                return 0;
             });
         }
     }
