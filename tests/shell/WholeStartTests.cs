@@ -89,6 +89,14 @@ namespace tests.shell
                 Assert.Contains("box: " + L("PRODULT_NAME") + ": " + L("EXITING_UPON_CONFIG_ERROR"), result.Item1);
                 Assert.Contains(Ended, result.Item1);
                 Assert.Equal(0, result.Item2);
+
+                // a device that reports the model with no profile from its first answer: the box, then the end
+                File.WriteAllText(data, Regex.Replace(File.ReadAllText(_base + "udslib_data.txt"), "(?m)^host A510 .*$", "host A510 0009 0001 0001"));
+                result = WholeStart.run(_base, data, "box");
+
+                Assert.Contains("box: " + L("PRODULT_NAME") + ": " + L("EXITING_UPON_CONFIG_ERROR"), result.Item1);
+                Assert.Contains(Ended, result.Item1);
+                Assert.Equal(0, result.Item2);
             }
             finally
             {

@@ -35,7 +35,7 @@ namespace infomation_and_status.modules.system_overview
 
             /* 获取可用的继电器列表 */
             var profile = models.bcu_model.bcuProfileManager.getInstance().getProfile();
-            _relay_list = profile.getAvailRelay();
+            _relay_list = (profile == null) ? null : profile.getAvailRelay();
             
             setup_si_list(parent, _relay_list);
             parent.SizeChanged += parent_SizeChanged;
