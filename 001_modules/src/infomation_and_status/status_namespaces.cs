@@ -15,12 +15,6 @@ namespace Common
     }
 }
 
-namespace appframe { }
-namespace coreProcess { }
-namespace utility { }
-namespace common { }
 namespace models.can_monitor { }
 namespace models.individual_model { }
 namespace uds_comm.cmd { }
-namespace DORVORIA.Forms.form_main { }
-namespace EmbedForm { }

@@ -11,5 +11,3 @@ namespace modules.data_upload.data_parsing.extreme_data { }
 namespace modules.history_host_store { }
 namespace modules.flash_partition_model { }
 namespace models.canid_model { }
-namespace helpers { }
-namespace stringSupport { }

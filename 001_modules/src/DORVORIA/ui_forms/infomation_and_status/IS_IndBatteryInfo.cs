@@ -51,8 +51,8 @@ namespace DORVORIA.ui_forms.infomation_and_status
 
             if (!_ind_view_mgr.setup())
             {
-                const string
-                    caption = "FIXME";
+                string
+                    caption = Common.ResourceCulture.GetString("PRODULT_NAME");
                 MessageBox.Show("获取从机列表失败，点击确定退出。", caption);
                 return false;
             }
