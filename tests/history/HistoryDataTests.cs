@@ -137,6 +137,16 @@ namespace tests.history
                 _host.history_click("btnReadPrev");
                 Assert.Equal(string.Format(L("PAGE"), 1), _host.history_state()[0]);
                 Assert.Equal(page1[1], _host.history_grid(tab)[1]);
+
+                // Next to the end: the last page holds the records left, the oldest of the device,
+                // and the pages-read export then holds them too
+                for (var page = 2; page <= 7; page++)
+                    _host.history_click("btnReadNext");
+                Assert.Equal(string.Format(L("PAGE"), 7), _host.history_state()[0]);
+                Assert.Equal(Enumerable.Reverse(times("07:00:00", 13, 10)), column(_host.history_grid(tab), 0));
+                var read = export("allReadedPages", Day, Day, L("HISTORY_DATA_SAVED_COMPLETE"));
+                Assert.Equal(times("07:00:00", 210, 10), column(sheet(read, "ENERGY_STORAGE_DEVICE_VOLTAGE_DATA"), 0));
+                Assert.Equal(times("07:00:00", 35, 60), column(sheet(read, "EXTREMUM_DATA"), 0));
             });
         }
 

@@ -446,12 +446,14 @@ namespace DORVORIA.ui_forms.data_upload
 
         /// <summary>
         /// Runs when the background page read ends. The wait dialog is closed whether the read
-        /// failed or succeeded, and the list is marked as no longer reading.
+        /// failed or succeeded, once the records left in the list's buffer are its last page, and
+        /// the list is marked as no longer reading.
         /// </summary>
         private void page_data_finished_event_handler(object sender, RunWorkerCompletedEventArgs e)
         {
             if (!e.Cancelled && e.Error == null)
             {
+                _page_data_list.addRemainingRecordsPage();
                 var read_error_type = (dataUploadUi.readErrorEnum)e.Result;
                 if (dataUploadUi.readErrorEnum.ERROR_NONE != read_error_type)
                 {

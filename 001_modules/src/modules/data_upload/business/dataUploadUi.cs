@@ -583,7 +583,8 @@ namespace modules.data_upload.business
         /// <summary>
         /// Waits up to 2.5 s for data mode, then walks the section table backward one page at a
         /// time. Each batch is held until the next read succeeds and is only then parsed and
-        /// reported through onFlashDataParseRecordEvent.
+        /// reported through onFlashDataParseRecordEvent; the oldest page is reported once the
+        /// table is read through.
         /// </summary>
         private void bgworker_page_data_read(object sender, DoWorkEventArgs e)
         {
@@ -696,6 +697,20 @@ namespace modules.data_upload.business
 
                 // The next batch ends just below this page's start index.
                 pos = o1 - 1;
+            }
+
+            // The oldest page read has no older page after it: its held sections are reported here.
+            if (!worker.CancellationPending && readSecData.Count > 0)
+            {
+                flashDataParseRecordEventArgs args = new flashDataParseRecordEventArgs();
+                args.debugId = n_processed++;
+                parser.startParse();
+                foreach (flashSectionData flashSecData in readSecData)
+                {
+                    args.addRange(parser.parseSectionData(flashSecData));
+                }
+                parser.stopParse();
+                flash_data_parse_record_notify(args);
             }
 
             processer.Dispose();
@@ -1287,8 +1302,9 @@ namespace modules.data_upload.business
         }
 
         /// <summary>
-        /// Invokes each subscriber separately and asynchronously with the same args object, so
-        /// handlers run concurrently off the UI thread and must marshal before touching controls.
+        /// Calls each subscriber in turn with the same args object, off the UI thread, so handlers
+        /// marshal before touching controls, and the pages reach the list in order and before the
+        /// read's completion handler.
         /// </summary>
         internal void flash_data_parse_record_notify(flashDataParseRecordEventArgs args)
         {
@@ -1297,14 +1313,12 @@ namespace modules.data_upload.business
 
             foreach (EventHandler d in this.onFlashDataParseRecordEvent.GetInvocationList())
             {
-                // Nothing waits for or reads the async result, so the caller never sees a
-                // handler's exception.
-                d.BeginInvoke(this, args, null, null);
+                d(this, args);
             }
         }
 
         /// <summary>
-        /// Used by the range read. Unlike the page-read event, each subscriber is called in turn
+        /// Used by the range read. As with the page-read event, each subscriber is called in turn
         /// and waited for, so the batches reach the exporter in order and before the read's
         /// completion handler closes it.
         /// </summary>

@@ -253,6 +253,23 @@ namespace modules.data_upload.business
             }));
         }
 
+        // the records left in the buffer (fewer than a page's) become the last page, newest first as the others
+        public void addRemainingRecordsPage()
+        {
+            if (_rec_buff_list.Count <= 0)
+            {
+                return;
+            }
+            var recPage = new List<dataUploadRecordBase>(_rec_buff_list);
+            recPage.Reverse();
+            _rec_buff_list.Clear();
+            _dsp_page_list.Add(new displayPageData(recPage));
+            if (currentPageId == null)
+            {
+                currentPageId = 0;
+            }
+        }
+
         public flashPageDataList(flashPartitionModel model, Form frm)
         {
             _page_measure_type = typeof(dataUploadRecordEnergeStorageVol);
