@@ -253,7 +253,7 @@ namespace modules.data_upload.business
             }));
         }
 
-        // the records left in the buffer (fewer than a page's) become the last page, newest first as the others
+        // the records left in the buffer when the read ends become the last page, newest first as the others
         public void addRemainingRecordsPage()
         {
             if (_rec_buff_list.Count <= 0)
