@@ -133,7 +133,7 @@ namespace tests.status
         public void basic_information_of_the_controller_and_each_slave()
         {
             _host.select(RealTimeTab, 2);
-            expect_pairs(L("BCU_BASIC_INFORMATION"), L("BUC_TYPE"), "BCU-2S", L("FWID"), "BCU-FW-0001", L("SOFTWARE_VERSION_NUMBER"), "1.0.2");
+            expect_pairs(L("BCU_BASIC_INFORMATION"), L("BUC_TYPE"), "BCU-2S", L("FWID"), "BCU-FW-0001", L("SOFTWARE_VERSION_NUMBER"), "1.0.2", L("HARDWARE_VERSION_NUMBER"), "HW-A1");
             // the slaves answer through the rx callback, keyed by their channel ids
             expect_row(L("BMU_BASIC_INFORMATION"), 0, 0, "1# BMU", "BMU-12S7T", "1.0.1", "424D55000001");
             expect_row(L("BMU_BASIC_INFORMATION"), 0, 1, "2# BMU", "BMU-12S7T", "1.0.1", "424D55000002");

@@ -112,7 +112,6 @@ namespace BCFS.modules.infomation_and_status.bms_basic
             _list[(Int32)enumId.bcu_sw_ver].Value =
                 parseVerFromInfo.getVersionFromSystemInfoString(data._sw_version.ValueString);
 
-            _list[(Int32)enumId.bcu_hw_ver].Value = "1.01";
             _list[(Int32)enumId.bcu_bom_code].Value = _hw_ver_map.getHwVersionStr(data._hw_version.ValueString);
 
             table_content_update();
