@@ -195,7 +195,7 @@ namespace BCFS.modules.infomation_and_status.charging_status.uiprocess
         {
             models.bcu_model.bcuProfile profile = models.bcu_model.bcuProfileManager.getInstance().getProfile();
             if (profile != null)
-                _charge_temp_measure_list = profile.chargePortTempMeasureList.Where(x => x.present).ToList();
+                _charge_temp_measure_list = profile.chargePortTempMeasureList.ToList();
             list_setup<dataStruct>(_charge_temp_measure_list.Count);
             table_matrix_setup<dataStruct>(parent);
             table_content_setup();
@@ -212,7 +212,7 @@ namespace BCFS.modules.infomation_and_status.charging_status.uiprocess
             _table.Text = ResourceCulture.GetString("CHARGE_SOCKET_TEMPERATURE");
             _table.RowHeadHeadText = ResourceCulture.GetString("TEMPERATURE_SENSE_INDEX");
             _table.RowHeadHeadAlignH = System.Drawing.StringAlignment.Center;
-            // Row heads are the sensor names, in the same order as the filtered list.
+            // Row heads are the sensor names, in the same order as the profile list.
             _table.setRowHeadText(strList);
             _table.enableDraw(true);
         }
