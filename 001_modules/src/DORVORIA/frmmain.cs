@@ -270,8 +270,12 @@ namespace DORVORIA
                 this.lblRealTimeInfomation.BackColor = colorConfig.c1TabHeaderBackColor;
             }
 
-            // start slaveMonitor process
-            this.udsComm.Start(this.canConfig, this.slaveMonitor.rx_indication_cbk);
+            // start slaveMonitor process; on Cancel the form closes without starting any task.
+            if (!start_uds_comm())
+            {
+                this.Close();
+                return;
+            }
 
             // start UDS command list task
             this.udsCmdListMgr.startTask();
@@ -313,6 +317,12 @@ namespace DORVORIA
         /// </summary>
         private void frmmain_Shown(object sender, EventArgs e)
         {
+            // Load closes the form when the link does not start; Mono still raises Shown then.
+            if (this.IsDisposed)
+            {
+                return;
+            }
+
             Rectangle local_rect = Screen.GetWorkingArea(this);
             if ((this.Width > local_rect.Width) || (this.Height > local_rect.Height))
             {
@@ -553,7 +563,10 @@ namespace DORVORIA
             {
                 // Stopping also clears the active alarms and stops the heart thread; the alarm and
                 // heart objects are checked because they exist only after Load.
-                this.globalTaskMgr.stopTask();
+                if (this.globalTaskMgr != null)
+                {
+                    this.globalTaskMgr.stopTask();
+                }
                 this.timer.Stop();
 
                 if (this.alarmProcessMgr != null)
