@@ -62,7 +62,7 @@ namespace DORVORIA.ui_forms.data_upload
                             break;
                     }
                 }
-                if (!shouldQuote)
+                if (!shouldQuote && s.Length > 0)
                 {
                     return s.ToString();
                 }
