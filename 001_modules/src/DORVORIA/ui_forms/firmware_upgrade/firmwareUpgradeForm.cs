@@ -320,6 +320,7 @@ namespace DORVORIA.ui_forms.firmware_upgrade
                     lblBurnStatus.Text = args.err_msg;
 
                     btnBurn.Enabled = true;
+                    btnLogin.Enabled = btnLocal.Enabled = true;
                     _upgrade_ui.startUpdateDevList();
                     _frm_main.startTask(true, null);   //使用应用程序处理的任务
                     _frm_main.enableRootTabChange = true;
@@ -508,6 +509,11 @@ namespace DORVORIA.ui_forms.firmware_upgrade
                     btnBurn.Enabled = btnLocal.Enabled = true;
                     _http_login_flag = true;
                 }
+            }
+            else
+            {
+                btnLocal.Enabled = btnLogin.Enabled = true;
+                _http_login_flag = false;
             }
         }
 
