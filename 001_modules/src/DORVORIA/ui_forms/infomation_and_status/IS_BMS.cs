@@ -128,6 +128,10 @@ namespace DORVORIA.ui_forms.infomation_and_status
             {
                 components.Dispose();
             }
+            if (disposing && _diagsis_ui_logic != null)
+            {
+                _diagsis_ui_logic.Dispose();
+            }
             base.Dispose(disposing);
         }
 
