@@ -195,7 +195,7 @@ namespace DORVORIA.ui_forms.parameter_calibration
 
                 this._frm_main.enableRootTabChange = false;
                 this._session_process.startEnterSessionMode(session_mode_event_handler);
-                this.set_calibration_cells_valid_mode(true);               
+                this.set_calibration_cells_valid_mode(false);               
             }
             else
             {
