@@ -417,7 +417,7 @@ namespace ForceControl
             }
             // Rows outside the grid are ignored, so a status list longer than the grid writes
             // nothing for the extra entries.
-            if (row >= _grid.RowsCount || row < 0)
+            if (row >= _grid.RowsCount - 1 || row < 0)
             {
                 return;
             }
