@@ -375,7 +375,7 @@ namespace firmware_upgrade.ui_process
         {
             // False when no burn was ever started or the last one has finished and cleared the
             // field.
-            get { return _thread_s19_burn == null ? false : _thread_s19_burn.IsAlive; }
+            get { Thread burn_thread = _thread_s19_burn; return burn_thread == null ? false : burn_thread.IsAlive; }
         }
         public class S19ThreadParamIn
         {
@@ -387,7 +387,7 @@ namespace firmware_upgrade.ui_process
         {
             // Refuses a second burn while one is running and returns false; the caller must check
             // the result.
-            if(_thread_s19_burn != null && _thread_s19_burn.IsAlive == true) { return false; }
+            if(isBurnThreadAlive) { return false; }
 
             // The burn thread is not set as a background thread.
             _thread_s19_burn = new Thread(burn_s19_thread);
