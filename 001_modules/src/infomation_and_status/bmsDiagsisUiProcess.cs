@@ -247,6 +247,7 @@ namespace infomation_and_status
                         if (profile != null)
                         {
                             _list.Clear();
+                            _ob_list.Clear();
 
                             // id counts only present entries, so those entries get consecutive row
                             // numbers. For example, entries present, absent, present become (0,
@@ -527,6 +528,7 @@ namespace infomation_and_status
                         var profile = bcuProfileManager.getInstance().getProfile();
                         if (profile != null)
                         {
+                            _list.Clear();
                             _shunt_config_list = profile.shuntCurrentMeasureList;
                             foreach (var l in _shunt_config_list)
                             {
