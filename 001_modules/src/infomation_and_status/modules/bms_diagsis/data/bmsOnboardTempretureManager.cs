@@ -74,11 +74,12 @@ namespace infomation_and_status.modules.bms_diagsis.data
 
             internal void update_data(udsTempreture[] tmpArray)
             {
-                if (tmpArray != null && tmpArray.Length > _inv_tmp_array.Length)
+                if (tmpArray != null && tmpArray.Length > _slave_ob_tmp_array.Length)
                 {
                     // The invalid list is static, so growing it here affects every instance; only
                     // this instance's slave array is rebuilt at the reply's length.
-                    _inv_tmp_array = Enumerable.Repeat(udsTempreture.InstanceNA(), tmpArray.Length).ToArray();
+                    if (tmpArray.Length > _inv_tmp_array.Length)
+                        _inv_tmp_array = Enumerable.Repeat(udsTempreture.InstanceNA(), tmpArray.Length).ToArray();
                     _slave_ob_tmp_array = Enumerable.Repeat(udsTempreture.InstanceNA(), tmpArray.Length).ToArray();
                 }
                 // Blanking comes before the null check, so a null reply leaves all host and slave
