@@ -94,6 +94,9 @@ namespace infomation_and_status.modules.bms_diagsis.data
                     // new ones of the reply's full length, which is more than the slave part
                     // needs.
                     _inv_vol_array = Enumerable.Repeat(udsIndVoltage.InstanceNA(), volArray.Length).ToArray();
+                }
+                if (volArray != null && volArray.Length > _slave_ob_vol_array.Length)
+                {
                     _slave_ob_vol_array = Enumerable.Repeat(udsIndVoltage.InstanceNA(), volArray.Length).ToArray();
                 }
                 int __len = (volArray == null) ? (0) : (volArray.Length);
