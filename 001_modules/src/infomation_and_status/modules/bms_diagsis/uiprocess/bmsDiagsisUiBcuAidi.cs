@@ -251,6 +251,7 @@ namespace infomation_and_status.modules.bms_diagsis.uiprocess
                 // 8.
                 _table.setItemRange(startRowId + i, _list[i].get_value_list());
             }
+            _table.enableDraw(true);
         }
 
         protected override void table_content_setup()
