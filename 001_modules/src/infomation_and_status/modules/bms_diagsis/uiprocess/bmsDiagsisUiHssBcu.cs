@@ -201,6 +201,7 @@ namespace infomation_and_status.modules.bms_diagsis.uiprocess
                 // startRowId 6 with three rows writes table rows 6, 7 and 8.
                 _table.setItemRange(startRowId + i, _list[i].get_value_list());
             }
+            _table.enableDraw(true);
         }
 
         protected override void table_content_setup()
