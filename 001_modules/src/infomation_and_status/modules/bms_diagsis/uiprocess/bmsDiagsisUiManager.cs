@@ -323,7 +323,7 @@ namespace infomation_and_status.modules.bms_diagsis.uiprocess
             int listLen = _aidi_data_mgr.slaveNum < _bmu_aidi_status_ui_list.Count ? _aidi_data_mgr.slaveNum : _bmu_aidi_status_ui_list.Count;
             for (int slaveId = 0; slaveId < listLen; slaveId++)
             {
-                _bmu_aidi_status_ui_list[slaveId].update(_aidi_data_mgr.getSlaveAiDiData(slaveId));
+                _bmu_aidi_status_ui_list[slaveId].update(_aidi_data_mgr.getSlaveAiDiData(_bmu_aidi_status_ui_list[slaveId].bmuid));
             }
         }
 
