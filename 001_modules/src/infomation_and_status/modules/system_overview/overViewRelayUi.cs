@@ -81,6 +81,8 @@ namespace infomation_and_status.modules.system_overview
                 // rectangle starts at x = 200 and runs from posy to the panel bottom.
                 var rect = new Rectangle((parent.Width - width) / 2, posy, width , parent.Height - posy);
                 rectlist.Add(rect);
+                _si_list[0].Location = rect.Location;
+                _si_list[0].Size = rect.Size;
             }
             else
             {
@@ -90,6 +92,7 @@ namespace infomation_and_status.modules.system_overview
                 {
                     _si_list[i].Location = new Point(x, posy);
                     _si_list[i].Size = new Size(width, _parent.Height - posy);
+                    x += width + dw;
                 }
             }
             return rectlist;
