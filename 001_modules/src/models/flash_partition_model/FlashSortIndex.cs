@@ -38,20 +38,20 @@ namespace models.flash_partition_model
         public static bool operator == (flashSortIndex f1, flashSortIndex f2)
         {
             // object.Equals is used instead of == so the null test does not call this operator
-            // again. Any null operand, even when both are null, compares unequal.
+            // again. Two nulls compare equal; a single null operand compares unequal.
             if (object.Equals(f1, null) || object.Equals(f2, null))
             {
-                return false;
+                return object.ReferenceEquals(f1, f2);
             }
             return (f1._bid == f2._bid) && (f1._pid == f2._pid) && (f1._sid == f2._sid);
         }
         
         public static bool operator != (flashSortIndex f1, flashSortIndex f2)
         {
-            // Mirrors ==, so a null operand always counts as different.
+            // Mirrors ==, so a single null operand counts as different and two nulls do not.
             if (object.Equals(f1, null) || object.Equals(f2, null))
             {
-                return true;
+                return !object.ReferenceEquals(f1, f2);
             }
             return (f1._bid != f2._bid) || (f1._pid != f2._pid) || (f1._sid != f2._sid);
         }
