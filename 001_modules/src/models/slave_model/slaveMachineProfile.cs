@@ -166,11 +166,13 @@ namespace models.slave_model
                 str.AppendFormat(@"Slave range tempreture lr map:{0}{1}", _lrmap_tmp_of_slave_range, Environment.NewLine);
             }
 
+            if (_ind_vol_port_list != null)
             foreach (var port in _ind_vol_port_list)
             {
                 str.AppendFormat("\t{0}{1}", port, Environment.NewLine);
             }
 
+            if (_ind_tmp_port_list != null)
             foreach (var port in _ind_tmp_port_list)
             {
                 str.AppendFormat("\t{0}{1}", port, Environment.NewLine);
