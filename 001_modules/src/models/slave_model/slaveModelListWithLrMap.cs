@@ -712,9 +712,9 @@ namespace models.slave_model
                 resultIt.brdNumArray = lbrdNumList.GetRange(offsetBrdOfAll, rbrdNum.brdNum);
                 offsetBrdOfAll += rbrdNum.brdNum;
 
-                // Once the map is used up, later slaves get no entry, so the result can be shorter
-                // than the slave list; the board offset still advances for them.
-                if (offsetIndOfAll < lrMap.Count)
+                // A slave whose slice would run past the end of the map gets no entry, so the
+                // result can be shorter than the slave list; the board offset still advances for them.
+                if (offsetIndOfAll + realIndNumList[i] <= lrMap.Count)
                 {
                     resultIt.lrmap = lrMap.GetRange(offsetIndOfAll, realIndNumList[i]);
                     offsetIndOfAll += realIndNumList[i];
@@ -1218,6 +1218,7 @@ namespace models.slave_model
             {                
                 if (rawIDIt < 128)
                 {
+                    slaveIDList.Add(rawIDIt);
                     break; 
                 }
             }
