@@ -298,8 +298,7 @@ namespace modules.data_upload.bin_search
         /// sortTable with ascending times. It returns an exact match as soon as one is probed;
         /// otherwise it narrows to two neighbours and returns the left one when the key lies
         /// between them. A key below the first time or above the last time, an empty list, a single
-        /// non-matching entry, or a cancellation all give the result (0, -1). The bError flags are
-        /// not consulted.
+        /// non-matching entry, a failed read or a cancellation all give the result (0, -1).
         /// </summary>
         protected flashBinSearchResult search_l_imp(uint keyDt32, List<int> seqList)
         {
@@ -319,6 +318,7 @@ namespace modules.data_upload.bin_search
                 var mid = (left + right) / 2;
 
                 var valMid = read_date_time(seqList[mid], out bError); // 读取中间时间
+                if (!bError) break;
 
                 if (_enable_dump)
                 {
@@ -351,6 +351,7 @@ namespace modules.data_upload.bin_search
                     // 1, mid 2 (30) sets right to 2, and the window 1..2 then reads 30 on the
                     // right; since 20 <= 25 < 30 it returns seqList[1] with time 20.
                     var valRight = read_date_time(seqList[right], out bError);
+                    if (!bError) break;
 
                     if (_enable_dump)
                     {
@@ -442,7 +443,7 @@ namespace modules.data_upload.bin_search
         /// Mirror of search_l_imp. With times [10,20,30,40] and key 25: mid 2 (30) sets right to 2,
         /// mid 1 (20) sets left to 1, and the window 1..2 has 20 &lt; 25 &lt;= 30, so it returns
         /// seqList[2]. A key below the first time or above the last time fails with (0, -1), as do
-        /// an empty list and a cancellation.
+        /// an empty list, a failed read and a cancellation.
         /// </summary>
         protected flashBinSearchResult search_r_imp(uint keyDt32, List<int> seqList)
         {
@@ -462,6 +463,7 @@ namespace modules.data_upload.bin_search
                 var mid = (left + right + 1) / 2;
 
                 var valMid = read_date_time(seqList[mid], out bError); // 读取中间时间
+                if (!bError) break;
 
                 if (_enable_dump)
                 {
@@ -491,6 +493,7 @@ namespace modules.data_upload.bin_search
                 if (right - left <= 1) // 到了最后一次循环
                 {
                     var valLeft = read_date_time(seqList[left], out bError);
+                    if (!bError) break;
                     if (_enable_dump)
                     {
                         var log = string.Format("search_r_imp, read_date_time, val_left: {0}, {1}, {2}, {3}",
@@ -571,7 +574,7 @@ namespace modules.data_upload.bin_search
         /// mid, or a mid no later than left, sets right to mid; otherwise left moves to mid. With
         /// times [10,20,30,FF,FF]: mid 2 (30 &gt; 10) sets left to 2, mid 3 is invalid and sets
         /// right to 3, and the final window returns posList[2] with 30. A list of fewer than two
-        /// entries never enters the loop and gives (0, -1).
+        /// entries never enters the loop and gives (0, -1), as does a failed read.
         /// </summary>
         protected flashBinSearchResult search_max_imp(List<int> posList)
         {
@@ -594,6 +597,7 @@ namespace modules.data_upload.bin_search
 
                 val_left = read_date_time(posList[left], out bError1);
                 val_mid = read_date_time(posList[mid], out bError2);
+                if (!bError1 || !bError2) break;
 
                 if (_enable_dump)
                 {
@@ -684,7 +688,7 @@ namespace modules.data_upload.bin_search
                 Trace.WriteLine("search_max_imp end====================================");
             }
 
-            // Reached when the list had fewer than two entries or the search was cancelled.
+            // Reached when the list had fewer than two entries, a read failed or the search was cancelled.
             return new flashBinSearchResult(0, -1);
         }
 
@@ -701,7 +705,7 @@ namespace modules.data_upload.bin_search
         /// time: a readable mid no later than right sets right to mid, and otherwise left moves to
         /// mid. With times [FF,FF,10,20]: mid 1 is unreadable so left becomes 1, mid 2 (10 &lt;=
         /// 20) sets right to 2, and the window 1..2 falls back to posList[2] with time 10. A list
-        /// of fewer than two entries gives (0, -1).
+        /// of fewer than two entries gives (0, -1), as does a failed read.
         /// </summary>
         protected flashBinSearchResult search_min_imp(List<int> posList)
         {
@@ -726,6 +730,7 @@ namespace modules.data_upload.bin_search
                 // val_l holds the time at right, not at left.
                 val_l = read_date_time(posList[right], out bError1);
                 val_mid = read_date_time(posList[mid], out bError2);
+                if (!bError1 || !bError2) break;
 
                 if (_enable_dump)
                 {
