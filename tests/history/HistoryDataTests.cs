@@ -124,14 +124,15 @@ namespace tests.history
                 var tab = L("ENERGY_STORAGE_DEVICE_VOLTAGE_DATA");
                 var page1 = _host.history_grid(tab);
                 Assert.Equal(L("DATETIME"), page1[0][0]);
-                Assert.Equal(Enumerable.Reverse(times("07:29:30", 33, 10)), column(page1, 0));
+                Assert.Equal(Enumerable.Reverse(times("07:29:40", 32, 10)), column(page1, 0));
                 Assert.Equal("79.0", page1[1][3]);
+                Assert.Equal(Enumerable.Reverse(times("07:29:40", 32, 10)), column(_host.history_grid(L("ENERGY_STORAGE_DEVICE_TEMPERATURE_DATA")), 0));
                 Assert.Equal("2024-05-01 07:34:00", _host.history_grid(L("EXTREMUM_DATA"))[1][0]);
 
                 _host.history_click("btnReadNext");
                 Assert.Equal(new[] { string.Format(L("PAGE"), 2), "True", "True", "True", "True" }, _host.history_state());
                 var page2 = _host.history_grid(tab);
-                Assert.Equal(Enumerable.Reverse(times("07:24:00", 33, 10)), column(page2, 0));
+                Assert.Equal(Enumerable.Reverse(times("07:24:20", 32, 10)), column(page2, 0));
                 Assert.Equal("79.1", page2[1][3]);
 
                 _host.history_click("btnReadPrev");
@@ -143,7 +144,7 @@ namespace tests.history
                 for (var page = 2; page <= 7; page++)
                     _host.history_click("btnReadNext");
                 Assert.Equal(string.Format(L("PAGE"), 7), _host.history_state()[0]);
-                Assert.Equal(Enumerable.Reverse(times("07:00:00", 13, 10)), column(_host.history_grid(tab), 0));
+                Assert.Equal(Enumerable.Reverse(times("07:00:00", 18, 10)), column(_host.history_grid(tab), 0));
                 var read = export("allReadedPages", Day, Day, L("HISTORY_DATA_SAVED_COMPLETE"));
                 Assert.Equal(times("07:00:00", 210, 10), column(sheet(read, "ENERGY_STORAGE_DEVICE_VOLTAGE_DATA"), 0));
                 Assert.Equal(times("07:00:00", 35, 60), column(sheet(read, "EXTREMUM_DATA"), 0));

@@ -208,10 +208,14 @@ namespace modules.data_upload.business
                     {
                         count++;
                     }
-                    if (count > _page_measure_num || index <= 0)
+                    if (count >= _page_measure_num)
                     {
                         break;
                     }
+                }
+                if (index <= 0)
+                {
+                    break;
                 }
             }
             if (count < _page_measure_num)
@@ -233,6 +237,10 @@ namespace modules.data_upload.business
             {
                 var flashParseDataArgs = e as dataUploadUi.flashDataParseRecordEventArgs;
                 _rec_buff_list.InsertRange(0, flashParseDataArgs.dataList);
+                if (flashParseDataArgs.latestSectionId != null)
+                {
+                    latestSectionId = flashParseDataArgs.latestSectionId.Value;
+                }
                 var page = check_and_add_page(_rec_buff_list);
                 if (page == null)
                 {
@@ -244,11 +252,6 @@ namespace modules.data_upload.business
                 if (currentPageId == null)
                 {
                     currentPageId = 0;
-                }
-
-                if (flashParseDataArgs.latestSectionId != null)
-                {
-                    latestSectionId = flashParseDataArgs.latestSectionId.Value;
                 }
             }));
         }
