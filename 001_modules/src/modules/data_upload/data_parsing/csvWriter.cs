@@ -72,9 +72,12 @@ namespace modules.data_upload.data_parsing
         {
             if (!this._disposed)
             {
-                // Flushing before disposing makes sure buffered rows reach the file.
-                this._writer.Flush();
-                this._writer.Dispose();
+                if (disposing)
+                {
+                    // Flushing before disposing makes sure buffered rows reach the file.
+                    this._writer.Flush();
+                    this._writer.Dispose();
+                }
                 this._disposed = true;
             }
         }
