@@ -536,6 +536,7 @@ namespace modules.data_upload.data_parsing
 		protected override uploadParseStateBase parse_process_imp(flashSectionData sectionData)
 		{
 			if (sectionData != null) {
+				pattern.continue_stream(sectionData);
 				pattern.batch_enqueue(sectionData);
 			}
 			if (_parse_queue.Length < _parse_header_size) {
