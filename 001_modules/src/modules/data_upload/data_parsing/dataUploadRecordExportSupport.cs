@@ -335,7 +335,7 @@ namespace modules.data_upload.data_parsing
 
                 foreach (object _rec in array)
                 {
-                    if (is_primitive(_rec.GetType()))
+                    if (null != _rec && is_primitive(_rec.GetType()))
                     {
                         result.Add( _rec);
 
@@ -359,7 +359,7 @@ namespace modules.data_upload.data_parsing
 
                 foreach (object _rec in list)
                 {
-                    if (is_primitive(_rec.GetType()))
+                    if (null != _rec && is_primitive(_rec.GetType()))
                     {
                         result.Add( _rec);
 
@@ -435,11 +435,11 @@ namespace modules.data_upload.data_parsing
 
                 var array = (Array)obj;
 
-                var prop_display_name = get_property_order_display_name(prop);
+                var prop_display_name = null != prop ? get_property_order_display_name(prop) : type.Name;
 
                 foreach (object _rec in array)
                 {
-                    if (is_primitive(_rec.GetType()))
+                    if (null != _rec && is_primitive(_rec.GetType()))
                     {
                         i = i + 1;
                         var _name = string.Format("{0}<{1}>", prop_display_name, i);
@@ -463,11 +463,11 @@ namespace modules.data_upload.data_parsing
 
                 var array = (System.Collections.IList)obj;
 
-                var prop_display_name = get_property_order_display_name(prop);
+                var prop_display_name = null != prop ? get_property_order_display_name(prop) : type.Name;
 
                 foreach (object _rec in array)
                 {
-                    if (is_primitive(_rec.GetType()))
+                    if (null != _rec && is_primitive(_rec.GetType()))
                     {
                         i = i + 1;
                         var _name = string.Format("{0}<{1}>", prop_display_name, i);
