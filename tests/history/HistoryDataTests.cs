@@ -204,6 +204,7 @@ namespace tests.history
                 Assert.Equal(_host.history_pages_read("dataUploadRecordEnergeStorageVol"), column(vol, 0));
                 Assert.Equal("79.0", vol.Last()[3]);
                 Assert.Equal(_host.history_pages_read("dataUploadRecordPeakData"), column(sheet(sheets, "EXTREMUM_DATA"), 0));
+                Assert.Equal("Max temperature subsystem number", sheet(sheets, "EXTREMUM_DATA")[0][7]);
                 var alarm = sheet(sheets, "ALARM_STATE_DATA");
                 Assert.Equal(new[] { L("DATETIME"), L("ALARM_NUM"), "Cell overvoltage" }, alarm[0].Take(3));
                 Assert.Equal(_host.history_pages_read("dataUploadRecordAlarm"), column(alarm, 0));

@@ -106,7 +106,7 @@ namespace modules.data_upload.data_parsing {
       }
     }
     /// <summary>单体电压最高温度子系统号概要。</summary>
-    [orderDisplay("MIN_BATTERY_VOLTAGE_SYBSYSTEM_NUMBER", "digit", 800)]
+    [orderDisplay("MAX_TEMPERATURE_SUBSYSTEM_NUMBER", "digit", 800)]
     public string tempHighSubSysId {
       get {
         return _tmp_high_peak_sub_sys_id.ToString();
