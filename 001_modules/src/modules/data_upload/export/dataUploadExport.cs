@@ -97,6 +97,8 @@ namespace modules.data_upload.export
         
         private void stop_and_save_all_csv_list()
         {
+            if (_csv_writer_dict == null)
+                return;
             foreach (var item in _csv_writer_dict.Values)
             {
                 // Swallowing each failure lets the remaining writers still be disposed.
