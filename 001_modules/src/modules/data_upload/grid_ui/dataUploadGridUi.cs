@@ -169,7 +169,7 @@ namespace modules.data_upload.grid_ui
 		public void clearAllGridTableToHeader()
 		{
 			foreach (var item in _rec_type_grid_dict.Values) {
-				item.Redim(1, item.ColumnsCount);
+				item.Redim(item.ColumnsCount > 0 ? 1 : 0, item.ColumnsCount);
 			}
 		}
 
