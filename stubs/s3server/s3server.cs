@@ -84,7 +84,7 @@ namespace s3server
             }
         }
 
-        // k=v&k=v as the client sends it: no URL encoding
+        // k=v&k=v as the client sends it, URL-encoded
         private static Dictionary<string, string> read_form(HttpListenerRequest request)
         {
             string body;
@@ -96,7 +96,7 @@ namespace s3server
             foreach (var pair in body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int eq = pair.IndexOf('=');
-                form[eq < 0 ? pair : pair.Substring(0, eq)] = eq < 0 ? string.Empty : pair.Substring(eq + 1);
+                form[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? string.Empty : Uri.UnescapeDataString(pair.Substring(eq + 1));
             }
             return form;
         }
@@ -196,7 +196,7 @@ namespace s3server
             {
                 md5 = BitConverter.ToString(hash.ComputeHash(bytes)).Replace("-", "");
             }
-            context.Response.AddHeader("Content-Disposition", "attachment; filename=" + file_name + "; md5code=" + md5);
+            context.Response.AddHeader("Content-Disposition", "attachment; filename=\"" + file_name + "\"; md5code=\"" + md5 + "\"");
             context.Response.ContentType = "application/octet-stream";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
         }

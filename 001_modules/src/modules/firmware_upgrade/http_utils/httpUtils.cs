@@ -107,9 +107,10 @@ namespace modules.firmware_upgrade.http_utils
                 return new baseResponseType(-1, e.Message, true);
             }
 
+            HttpWebResponse resp = null;
             try
             {
-                var resp = req.GetResponse() as HttpWebResponse;
+                resp = req.GetResponse() as HttpWebResponse;
                 if (resp == null)
                 {
                     //判定为内部错误,终止重试
@@ -165,6 +166,13 @@ namespace modules.firmware_upgrade.http_utils
                 //判定为内部错误,终止重试
                 return new baseResponseType(-1, e.Message, true);
             }
+            finally
+            {
+                if (resp != null)
+                {
+                    resp.Close();
+                }
+            }
         }
 
         private static Dictionary<string, string> parse_json_file_headers(string header)
@@ -172,7 +180,7 @@ namespace modules.firmware_upgrade.http_utils
             return header.Split(new[] { ';' })
                 .Select(sub => sub.Split(new[] { '=' }))
                 .Where(subs => subs.Length >= 2)
-                .ToDictionary(subs => subs[0].Trim(), subs => subs[1].Trim());
+                .ToDictionary(subs => subs[0].Trim(), subs => subs[1].Trim().Trim('"'));
         }
 
         private static string build_post_string(IDictionary<string, string> dict)
@@ -182,7 +190,7 @@ namespace modules.firmware_upgrade.http_utils
                 return string.Empty;
             }
 
-            var query_str = dict.Aggregate("", (current, item) => current + (item.Key + "=" + item.Value) + "&");
+            var query_str = dict.Aggregate("", (current, item) => current + (Uri.EscapeDataString(item.Key) + "=" + Uri.EscapeDataString(item.Value ?? string.Empty)) + "&");
             query_str = query_str.Substring(0, query_str.LastIndexOf('&'));
             return query_str;
         }
