@@ -15,11 +15,11 @@ namespace modules.firmware_upgrade.utils
     public static string get_mac_string() {
       // The 12 hex digits parse into the low 48 bits of an Int64. On little-endian hardware its
       // first six bytes hold them lowest first, so reversing restores the printed order, including
-      // a leading 00 byte. With no interface up, FirstOrDefault yields null and the parse throws.
+      // a leading 00 byte. With no six-byte interface up, FirstOrDefault yields null and the parse throws.
       byte[] mac_char_array = System.BitConverter.GetBytes(
         System.Int64.Parse(
           System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces()
-            .Where(nic => nic.OperationalStatus == OperationalStatus.Up)
+            .Where(nic => nic.OperationalStatus == OperationalStatus.Up && nic.GetPhysicalAddress().GetAddressBytes().Length == 6)
             .Select(nic => nic.GetPhysicalAddress().ToString())
             .FirstOrDefault(), NumberStyles.HexNumber, CultureInfo.CurrentCulture.NumberFormat));
       //net的mac的数据是直接匹配到bit64中的，会导致高位的0x00漏掉
