@@ -211,7 +211,11 @@ namespace modules.http_business
         return;
       }
 
-      _http_login_worker.CancelAsync();
+      var worker = _http_login_worker;
+      if (worker != null)
+      {
+        worker.CancelAsync();
+      }
       while (is_http_login_bw_running())
       {
         Application.DoEvents();
@@ -301,7 +305,11 @@ namespace modules.http_business
         return;
       }
 
-      _post_burn_id_worker.CancelAsync();
+      var worker = _post_burn_id_worker;
+      if (worker != null)
+      {
+        worker.CancelAsync();
+      }
       while (is_post_burn_id_bw_running())
       {
         Application.DoEvents();
@@ -382,7 +390,11 @@ namespace modules.http_business
         return;
       }
 
-      _logout_worker.CancelAsync();
+      var worker = _logout_worker;
+      if (worker != null)
+      {
+        worker.CancelAsync();
+      }
       while (is_logout_bw_running())
       {
         Application.DoEvents();
@@ -448,7 +460,11 @@ namespace modules.http_business
         return;
       }
 
-      _download_firmware_worker.CancelAsync();
+      var worker = _download_firmware_worker;
+      if (worker != null)
+      {
+        worker.CancelAsync();
+      }
       while (is_download_firmware_bw_running())
       {
         Application.DoEvents();
