@@ -23,8 +23,9 @@ namespace modules.parameter_calibration
 
         private bool is_session_mode_bw_running()
         {
-            if (_session_mode_worker == null) return false;
-            if (_session_mode_worker.IsBusy) return true;
+            BackgroundWorker worker = _session_mode_worker;
+            if (worker == null) return false;
+            if (worker.IsBusy) return true;
             return false;
         }
 
@@ -47,8 +48,9 @@ namespace modules.parameter_calibration
 
         public void stopEnterSessionMode()
         {
-            if (!is_session_mode_bw_running()) return;
-            _session_mode_worker.CancelAsync();
+            BackgroundWorker worker = _session_mode_worker;
+            if (worker == null || !worker.IsBusy) return;
+            worker.CancelAsync();
             // Blocks the caller until the worker's DoWork sets the event at its end.
             _session_mode_event.WaitOne();
         }
