@@ -99,6 +99,10 @@ namespace tests.status
                 try
                 {
                     _host.edit(CellVoltage, 2, CalibrationColumn, "3.5");
+                    // leaving it again unchanged keeps the edit marked as not saved
+                    var not_saved = _host.cell_color(CellVoltage, 2, CalibrationColumn);
+                    _host.edit(CellVoltage, 2, CalibrationColumn, "3.5");
+                    Assert.Equal(not_saved, _host.cell_color(CellVoltage, 2, CalibrationColumn));
                     _host.press("btnWrite");
                     Assert.Equal("0E100DAC00C800C8", device(0x3021));
 

@@ -108,7 +108,7 @@ namespace tests.status
             return ui(() => models.color_config.AppColorConfig.getInstance().clrDiff.ToArgb());
         }
 
-        // edits a cell of a page as the user does: F2, the text typed, then the focus leaves
+        // edits a cell of a page as the user does: F2, the focus enters, the text typed, then it leaves
         public void edit(int page, int row, int col, string value)
         {
             ui(() =>
@@ -118,6 +118,7 @@ namespace tests.status
                 grid.Selection.Focus(new SourceGrid.Position(row, col), true);
                 key(grid, Keys.F2);
                 var box = ((SourceGrid.Cells.Editors.TextBox)grid[row, col].Editor).Control;
+                typeof(Control).GetMethod("OnEnter", Private).Invoke(box, new object[] { EventArgs.Empty });
                 box.Text = value;
                 typeof(Control).GetMethod("OnLeave", Private).Invoke(box, new object[] { EventArgs.Empty });
                 return 0;

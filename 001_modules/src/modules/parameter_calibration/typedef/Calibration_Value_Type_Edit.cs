@@ -58,22 +58,25 @@ namespace modules.parameter_calibration.typedef {
 
         private void Control_Leave(object sender, System.EventArgs e) {
             string strInput = this._float_editor.Control.Text;
-            if (!regex_floating.IsMatch(strInput)) {
+            float fParsed;
+            if (!regex_floating.IsMatch(strInput) || !float.TryParse(strInput, out fParsed)) {
                 this._f_value = this.range_check(this._f_value);
                 this._cell.Value = this._f_value;
                 this._is_data_valid = true;
                 this._float_editor.SetEditValue(this._f_value);
             }
             else {
-                float.TryParse(strInput, out this._f_value);
+                this._f_value = fParsed;
                 this._f_value = this.range_check(this._f_value);
                 this._cell.Value = this._f_value;
                 this._is_data_valid = true;
                 this._float_editor.SetEditValue(this._f_value);
             }
 
-            this._cell.View.BackColor = this._cell.Value.ToString() != this._prev_edit_value ?
-                _color_config.clrNotSaved : this._cell.Grid.BackColor;
+            // a value left unchanged keeps its colour: an edit not written yet stays marked
+            if (this._cell.Value.ToString() != this._prev_edit_value) {
+                this._cell.View.BackColor = _color_config.clrNotSaved;
+            }
         }
 
         private void Editor_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e) {
@@ -81,6 +84,9 @@ namespace modules.parameter_calibration.typedef {
             int nSelectionStart = control.SelectionStart;
             int nSelectionLength = control.SelectionLength;
 
+            if (char.IsControl(e.KeyChar)) {
+                return;
+            }
             StringBuilder sb = new StringBuilder(control.Text);
             sb.Remove(nSelectionStart, nSelectionLength);
             sb.Insert(nSelectionStart, e.KeyChar);
