@@ -82,10 +82,11 @@ namespace modules.parameter_calibration.typedef
         void Control_Leave(object sender, EventArgs e)
         {
             var strText = _float_editor.Control.Text;
-            if (Calibration_Value_Type_Edit.regex_floating.IsMatch(strText))
+            float fParsed;
+            if (Calibration_Value_Type_Edit.regex_floating.IsMatch(strText) && float.TryParse(strText, out fParsed))
             {
                 // match regex, may be invalid, but will pass the regex filter
-                float.TryParse(strText, out _system_value);
+                _system_value = fParsed;
 
                 // range check
                 _system_value = range_check(_system_value);
@@ -106,12 +107,20 @@ namespace modules.parameter_calibration.typedef
                 _float_editor.SetEditValue(_system_value);
             }
 
-            _system_value_cell.View.BackColor = _system_value_cell.Value.ToString() != _prev_edit_value ? _color_config.clrNotSaved : _system_value_cell.Grid.BackColor;
+            // a value left unchanged keeps its colour: an edit not written yet stays marked
+            if (_system_value_cell.Value.ToString() != _prev_edit_value)
+            {
+                _system_value_cell.View.BackColor = _color_config.clrNotSaved;
+            }
             _system_value_cell.Grid.InvalidateCell(_system_value_cell);
         }
 
         void Editor_KeyPress(object sender, KeyPressEventArgs e)
         {
+            if (char.IsControl(e.KeyChar))
+            {
+                return;
+            }
             var ctrlEditor = _float_editor.Control;
             int startPos = ctrlEditor.SelectionStart;
             int selLength = ctrlEditor.SelectionLength;
@@ -214,7 +223,7 @@ namespace modules.parameter_calibration.typedef
 
         public override void enableSystemCell(bool bEnable)
         {
-            _float_editor.EnableEdit = isSystemValueValid;
+            _float_editor.EnableEdit = bEnable && isSystemValueValid;
         }
 
         public override void setCalibrationValueToMin()
@@ -235,9 +244,9 @@ namespace modules.parameter_calibration.typedef
 
         public override void setCalibrationValueWithNotSavedCheck(string strValue)
         {
-            var strPrevValue = _prev_edit_value;
+            var strPrevValue = getSystemValue();
             this.setSystemValue(strValue);
-            _system_value_cell.View.BackColor = strPrevValue != _prev_edit_value ? _color_config.clrNotSaved : _system_value_cell.Grid.BackColor;
+            _system_value_cell.View.BackColor = strPrevValue != getSystemValue() ? _color_config.clrNotSaved : _system_value_cell.Grid.BackColor;
             _system_value_cell.Grid.InvalidateCell(_system_value_cell);
         }
 
