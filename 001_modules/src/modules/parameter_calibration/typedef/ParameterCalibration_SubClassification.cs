@@ -238,6 +238,7 @@ namespace modules.parameter_calibration.typedef
 
         public void batchSetCalibrationFromSystem_Float()
         {
+            if (_item_list == null) return;
             foreach (var item in _item_list)
             {
                 if (item.GetType() == typeof(ParameterCalibration_Item_Float))
