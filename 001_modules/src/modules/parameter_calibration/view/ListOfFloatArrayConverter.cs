@@ -1,6 +1,7 @@
 /*
- * Reads and writes List<float[]> for JSON. Reading hands an array token to the serializer as a
- * list of float arrays and wraps any other value, deserialised as float[], in a one-element list.
+ * Reads and writes List<float[]> for JSON. Reading hands a nested array token to the serializer as a
+ * list of float arrays and wraps a flat array or any other value, deserialised as float[], in a
+ * one-element list.
  * Writing puts each inner array on its own line.
  */
 namespace modules.parameter_calibration.view {
@@ -20,8 +21,13 @@ namespace modules.parameter_calibration.view {
                    object existingValue,
                    JsonSerializer serializer) {
       if (reader.TokenType == JsonToken.StartArray) {
-        // [[xx,xx], [xx,xx]]
-        return serializer.Deserialize<List<float[]>>(reader);
+        JArray token = JArray.Load(reader);
+        if (token.Count == 0 || token[0].Type == JTokenType.Array) {
+          // [[xx,xx], [xx,xx]]
+          return token.ToObject<List<float[]>>(serializer);
+        }
+        // [xx, xx]
+        return new List<float[]> { token.ToObject<float[]>(serializer) };
       } else {
         // [xx, xx]
         float[] array = serializer.Deserialize<float[]>(reader);
