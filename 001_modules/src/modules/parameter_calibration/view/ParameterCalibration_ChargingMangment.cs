@@ -156,6 +156,8 @@ namespace modules.parameter_calibration.view
             // Index 0 is passed because a charging record holds exactly one set of values; the
             // charging implementation of convert_to_uds_unit_data_item does not read the ID.
             var value2 = testvalue.convert_to_uds_unit_data_item(0);
+            if (value2 == null)
+                return false;
             CalibrationList.Add(value2 as UDSDIDGetCalibrationArray_Charging.UnitData);
             var uds_set_cmd = new UDSDIDSetCalibrationArray_Charging(subClassification.calibrationDid, CalibrationList);
             this._uds_comm.Transmit(uds_set_cmd);
