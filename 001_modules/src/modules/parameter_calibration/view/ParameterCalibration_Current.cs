@@ -176,7 +176,7 @@ namespace modules.parameter_calibration.view
                 var newStringArray = uds_cmd.getStringArray().Select(str =>
                 {
                     if (str.Equals("INVALID"))
-                        str = "3076.8";
+                        str = "3276.8";
                     return str;
                 }).ToArray();
                 subClassification.setAllCalibrationValue(newStringArray, "3276.8");
