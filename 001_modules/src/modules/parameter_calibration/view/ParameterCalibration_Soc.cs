@@ -248,7 +248,7 @@ namespace modules.parameter_calibration.view
                 return new string[0];
             }
 
-            propretion = fvalue / capacityStruct.Value;
+            propretion = capacityStruct.Value == 0 ? 0 : fvalue / capacityStruct.Value;
 
             strArray[0] = string.Format("{0}", propretion * 100);
 
