@@ -129,7 +129,13 @@ namespace modules.parameter_calibration.view
             var value = subClassification.getAllCalibrationValue();
 
             List<UDSDIDGetCalibrationArray_BatteryTempreture.UnitData> udsDatas = new List<UDSDIDGetCalibrationArray_BatteryTempreture.UnitData>();
-            foreach (var item in convert_to_save_data(subClassification).convert_to_uds_unit_data())
+            var saveData = convert_to_save_data(subClassification);
+            if (saveData == null)
+            {
+                return false;
+            }
+
+            foreach (var item in saveData.convert_to_uds_unit_data())
             {
                 udsDatas.Add(item as UDSDIDGetCalibrationArray_BatteryTempreture.UnitData);
             }
