@@ -118,7 +118,11 @@ namespace modules.parameter_calibration.view {
 
       List<UDSDIDGetCalibrationArray_Heating.UnitData> unitDataList = new List<UDSDIDGetCalibrationArray_Heating.UnitData>();
       // Each item is cast with as, so a null item from an invalid level enters the list as null.
-      foreach (var item in convert_to_save_data(subClassification).convert_to_uds_unit_data()) {
+      var saveData = convert_to_save_data(subClassification);
+      if (saveData == null) {
+        return false;
+      }
+      foreach (var item in saveData.convert_to_uds_unit_data()) {
         unitDataList.Add(item as UDSDIDGetCalibrationArray_Heating.UnitData);
       }
 
