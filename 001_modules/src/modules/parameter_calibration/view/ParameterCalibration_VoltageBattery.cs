@@ -135,6 +135,10 @@ namespace modules.parameter_calibration.view
             var tmp_list = subClassification.getAllCalibrationValue();
 
             var _save_data = convert_to_save_data(subClassification);
+            if (_save_data == null)
+            {
+                return false;
+            }
 
             var _send_data_list = new System.Collections.Generic.List<UDSDIDGetCalibrationArray_BatteryVoltage.UnitData>();
             // The `as` cast gives null for any item that is not a battery-voltage UnitData.
