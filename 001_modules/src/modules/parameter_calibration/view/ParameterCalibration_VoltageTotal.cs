@@ -197,6 +197,10 @@ namespace modules.parameter_calibration.view
             var tmp_list = subClassification.getAllCalibrationValue();
 
             var _save_data = convert_to_save_data(subClassification);
+            if (_save_data == null)
+            {
+                return false;
+            }
 
             // Items that are not total-voltage UnitData become null through the `as` cast.
             var _send_data_list = (from x in _save_data.convert_to_uds_unit_data() select x as UDSDIDGetCalibrationArray_TotalVoltage.UnitData).ToList();
