@@ -210,11 +210,13 @@ namespace modules.realtime_infomation
         }
 
         /// <summary>
-        /// Detaches the subscribers of the time, basic-state and peak events on the data object.
+        /// Detaches the subscribers of the time, basic-state and peak events on the data object,
+        /// and the grid's own awake-signal handler.
         /// </summary>
         public void removeAllRealTimeInfomationEvents()
         {
             if (_rt_data_process == null) return;
+            _rt_data_process.onRtiBcuAwakeSignalEvent -= awake_signal_event_handler;
             _rt_data_process.rm_all_rti_bcu_dt_event_handler();
             _rt_data_process.remove_all_rti_bcu_basic_stt_event_handler();
             _rt_data_process.remove_all_rti_bcu_peak_data_event_handler();
