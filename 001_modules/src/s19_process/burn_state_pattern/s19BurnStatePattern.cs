@@ -118,10 +118,22 @@ namespace s19_process.burn_state_pattern
                 if (onBurnStatusEvent == null)
                     return;
                 burnS19EventArgs arg = new burnS19EventArgs { percent = percent, burnStatus = burnStatus };
-                // BeginInvoke runs handlers on a thread-pool thread, so the burn does not wait for
+                // The handlers run on a thread-pool thread, so the burn does not wait for
                 // them and handlers must marshal to the UI thread themselves. Errors raised while
                 // starting the call are only traced.
-                onBurnStatusEvent.BeginInvoke(this, arg, null, null);
+                System.EventHandler handler = onBurnStatusEvent;
+                ThreadPool.QueueUserWorkItem(delegate
+                {
+                    try
+                    {
+                        if (handler != null)
+                            handler(this, arg);
+                    }
+                    catch (Exception e)
+                    {
+                        n.Trace.WriteLine(e);
+                    }
+                });
             }
             catch (Exception ex)
             {
