@@ -144,6 +144,8 @@ namespace s19_process.burn_worker
                     break;
                 }
                 retValue += ret;
+                if (!is_task_alive())
+                    break;
 
                 // The loop ends once moveToNext leaves currentBurnData null.
                 _s19_burn_data_mgr.moveToNext();
