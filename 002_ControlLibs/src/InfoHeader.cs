@@ -182,7 +182,8 @@ namespace ControlLibs
             // highlight.
             if( _header_backgnd_enable )
             {
-                g.FillRectangle( new SolidBrush( _clr_hightlight_back ), r );
+                using( SolidBrush back_brush = new SolidBrush( _clr_hightlight_back ) )
+                    g.FillRectangle( back_brush, r );
             }
 
             // NoWrap keeps a long caption on one line inside the band instead of letting it wrap
@@ -190,7 +191,9 @@ namespace ControlLibs
             StringFormat sf = new StringFormat( StringFormatFlags.NoWrap );
             sf.LineAlignment = StringAlignment.Center;
             sf.Alignment = _head_align_h;
-            g.DrawString( Text, _header_font, new SolidBrush( this.ForeColor ), r, sf );
+            using( SolidBrush text_brush = new SolidBrush( this.ForeColor ) )
+                g.DrawString( Text, _header_font, text_brush, r, sf );
+            sf.Dispose( );
 
             if( _header_frame_enable )
             {
@@ -198,6 +201,7 @@ namespace ControlLibs
                 // The frame is one pixel narrower than the band, so its right edge stays inside
                 // the client area.
                 g.DrawRectangle( pen, r.Left, r.Top, r.Width - 1, r.Height );
+                pen.Dispose( );
             }
 
             // Returns the band rectangle so that subclasses can place their own drawing below it.
