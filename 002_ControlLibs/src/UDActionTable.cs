@@ -538,6 +538,7 @@ namespace ControlLibs
 					//
 				}
 			}
+			t_pen.Dispose();
 		}
 
 		protected virtual void draw_col_header_frame( Graphics g )
@@ -545,6 +546,7 @@ namespace ControlLibs
 			Pen t_pen = new Pen( _clr_frame, 1.0f );
 			Rectangle t_rect = _rect_col_head;
 			g.DrawRectangle( t_pen, t_rect );
+			t_pen.Dispose();
 		}
 
 		protected virtual void draw_col_header_frames( Graphics g )
@@ -556,6 +558,7 @@ namespace ControlLibs
 			Pen t_pen = new Pen( _clr_frame, 1.0f );
 			foreach( Rectangle rect in _col_header_rect_list )
 				g.DrawRectangle( t_pen, rect );
+			t_pen.Dispose();
 		}
 
 		protected virtual void draw_col_header_text( Graphics g )
@@ -571,8 +574,10 @@ namespace ControlLibs
 			{
 				Rectangle t_rect = _col_header_rect_list[i];
 				t_rect.Inflate( -1, -1 );
-				g.DrawString( _col_header_list[i], Font, t_brush, t_rect, st_format );
+				g.DrawString( _col_header_list[i], _col_head_font, t_brush, t_rect, st_format );
 			}
+			t_brush.Dispose();
+			st_format.Dispose();
 		}
 		#endregion
 
@@ -630,6 +635,10 @@ namespace ControlLibs
 			if( rowNum < 0 || colNum < 0 )
 				return false;
 			Controls.Clear();
+			foreach( List<ActionItem_Base> t_row in _ctrl_table )
+				foreach( ActionItem_Base t_item in t_row )
+					if( t_item != null && t_item.Ctrl != null )
+						t_item.Ctrl.Dispose();
 			//
 			_ctrl_table.Clear();
 
@@ -664,6 +673,8 @@ namespace ControlLibs
 			_ctrl_table[rowID][colID].ClearEventHandler();//清除事件
 			Control ctrl = _ctrl_table[rowID][colID].Ctrl;
 			Controls.Remove( ctrl );
+			if( ctrl != null )
+				ctrl.Dispose();
 			_ctrl_table[rowID][colID] = null;
 		}
 		protected void create_ctrl( int rowID, int colID, ItemType type )//row col实际上应该传i,j进来
@@ -676,7 +687,7 @@ namespace ControlLibs
 			if( !Enum.IsDefined( typeof( ItemType ), type ) )
 				return;
 			///类型名称为主程序类名+_ + 控件类型名
-			String ctrl_type_name = this.GetType() + "+" + type.Description();//类型名称为主类+ _
+			String ctrl_type_name = typeof( UDActionTable ) + "+" + type.Description();//类型名称为主类+ _
 																															  //在创建前必须清除以前的击穿时间 和控件
 			if( _ctrl_table[rowID][colID] != null )
 			{
@@ -687,7 +698,7 @@ namespace ControlLibs
 			remove_ctrl( rowID, colID );
 			//添加新的控件
 			object[] ctrlInfo = new object[3] { rowID, colID, this };
-			object newCtrl = Assembly.GetAssembly( this.GetType() ).CreateInstance(
+			object newCtrl = Assembly.GetAssembly( typeof( UDActionTable ) ).CreateInstance(
 			  ctrl_type_name, true, BindingFlags.CreateInstance, null, ctrlInfo, null, null );
 			//
 			if( newCtrl.GetType() == typeof( ActionItem_Button ) )
