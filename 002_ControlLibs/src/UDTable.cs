@@ -652,6 +652,7 @@ namespace ControlLibs
 
       create_col_heads(_col_num);
       create_row_heads(_row_num);
+      check_multi_row_header_list();
       if (_draw_enable)
       {
         Refresh();
@@ -807,13 +808,13 @@ namespace ControlLibs
             _refresh();
         }
       }
-      else if (tmpLE == -1)
+      else if (tmpLE == -1 && tmpGE == 0)
       {
         _multi_row_header_list.Insert(0, new MultiRowHeader(startID, endID, Text));
         if (_draw_enable)
           _refresh();
       }
-      else if (tmpLE >= 0 && tmpGE > tmpLE)
+      else if (tmpLE >= 0 && tmpGE == tmpLE + 1)
       {
         _multi_row_header_list.Insert(tmpLE + 1, new MultiRowHeader(startID, endID, Text));
         if (_draw_enable)
@@ -1376,10 +1377,15 @@ namespace ControlLibs
       {
         Rectangle r = rlist[i];
         r.Inflate(-1, -1);
-        g.FillRectangle(new SolidBrush(_clr_hightlight_back), r);
-        g.DrawString(this._row_head_list[i], _row_head_font, new SolidBrush(ForeColor), r, tmp_string_head_format);
-        r.Inflate(1, 1);
-        g.DrawRectangle(new Pen(_clr_frame, 1.0f), r);
+        using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
+        using (SolidBrush fore_brush = new SolidBrush(ForeColor))
+        using (Pen frame_pen = new Pen(_clr_frame, 1.0f))
+        {
+          g.FillRectangle(back_brush, r);
+          g.DrawString(this._row_head_list[i], _row_head_font, fore_brush, r, tmp_string_head_format);
+          r.Inflate(1, 1);
+          g.DrawRectangle(frame_pen, r);
+        }
       }
     }
     /// <summary>
@@ -1400,10 +1406,15 @@ namespace ControlLibs
       {
         Rectangle r = rlist[i];
         r.Inflate(-1, -1);
-        g.FillRectangle(new SolidBrush(_clr_hightlight_back), r);
-        g.DrawString(this._col_head_list[i], _col_head_font, new SolidBrush(ForeColor), r, tmp_string_head_format);
-        r.Inflate(1, 1);
-        g.DrawRectangle(new Pen(_clr_frame, 1), r);
+        using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
+        using (SolidBrush fore_brush = new SolidBrush(ForeColor))
+        using (Pen frame_pen = new Pen(_clr_frame, 1))
+        {
+          g.FillRectangle(back_brush, r);
+          g.DrawString(this._col_head_list[i], _col_head_font, fore_brush, r, tmp_string_head_format);
+          r.Inflate(1, 1);
+          g.DrawRectangle(frame_pen, r);
+        }
       }
     }
     protected virtual void draw_multi_row_head_list(Graphics g, List<Rectangle> rlist)
@@ -1419,19 +1430,26 @@ namespace ControlLibs
       {
         Rectangle r = rlist[i];
         r.Inflate(-1, -1);
-        g.FillRectangle(new SolidBrush(_clr_hightlight_back), r);
-        g.DrawString(this._multi_row_header_list[i].Text, _row_multi_head_font, new SolidBrush(ForeColor), r, tmp_string_head_format);
-        r.Inflate(1, 1);
-        g.DrawRectangle(new Pen(_clr_frame, 1), r);
+        using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
+        using (SolidBrush fore_brush = new SolidBrush(ForeColor))
+        using (Pen frame_pen = new Pen(_clr_frame, 1))
+        {
+          g.FillRectangle(back_brush, r);
+          g.DrawString(this._multi_row_header_list[i].Text, _row_multi_head_font, fore_brush, r, tmp_string_head_format);
+          r.Inflate(1, 1);
+          g.DrawRectangle(frame_pen, r);
+        }
       }
     }
     protected virtual void draw_multi_row_head_frame(Graphics g, Rectangle rect)
     {
       Rectangle tmpr = rect;
       tmpr.Inflate(-1, -1);
-      g.FillRectangle(new SolidBrush(_clr_hightlight_back), tmpr);
+      using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
+        g.FillRectangle(back_brush, tmpr);
       tmpr.Inflate(1, 1);
-      g.DrawRectangle(new Pen(_clr_frame), tmpr);
+      using (Pen frame_pen = new Pen(_clr_frame))
+        g.DrawRectangle(frame_pen, tmpr);
     }
 
     /// <summary>
@@ -1444,9 +1462,11 @@ namespace ControlLibs
     protected virtual void draw_item(Graphics g, Rectangle rect, int row, int col, Color clrValueBack, Color clrValueFore)
     {
       rect.Inflate(-1, -1);
-      g.FillRectangle(new SolidBrush(clrValueBack), rect);
+      using (SolidBrush back_brush = new SolidBrush(clrValueBack))
+        g.FillRectangle(back_brush, rect);
       if (_table != null && row < _row_num && col < _col_num)
-        g.DrawString(this._table[row][col].Value, _cell_font, new SolidBrush(clrValueFore), rect, _cell_value_draw_fmt);
+        using (SolidBrush fore_brush = new SolidBrush(clrValueFore))
+          g.DrawString(this._table[row][col].Value, _cell_font, fore_brush, rect, _cell_value_draw_fmt);
     }
     /// <summary>
     /// 具体执行值栏内部网格的绘制功能
@@ -1457,10 +1477,12 @@ namespace ControlLibs
     {
       if (_show_grid_line)
       {
-        foreach (var lrect in rect_list)
+        using (Pen p = new Pen(_clr_frame, 1))
         {
-          Pen p = new Pen(_clr_frame, 1);
-          g.DrawRectangle(p, lrect.Left, lrect.Top, lrect.Width, lrect.Height);
+          foreach (var lrect in rect_list)
+          {
+            g.DrawRectangle(p, lrect.Left, lrect.Top, lrect.Width, lrect.Height);
+          }
         }
       }
     }
@@ -1473,8 +1495,8 @@ namespace ControlLibs
     {
       if (_show_grid_line)
       {
-        Pen p = new Pen(_clr_frame, 1);
-        g.DrawRectangle(p, rf_body.Left, rf_body.Top, rf_body.Width, rf_body.Height);
+        using (Pen p = new Pen(_clr_frame, 1))
+          g.DrawRectangle(p, rf_body.Left, rf_body.Top, rf_body.Width, rf_body.Height);
       }
     }
     /// <summary>
@@ -1494,11 +1516,14 @@ namespace ControlLibs
       int tmp_height = calc_col_head_height(g);
       Rectangle lr = new Rectangle(rf_head.Left, rf_head.Bottom, tmp_width, tmp_height);
       lr.Inflate(-1, -1);
-      g.FillRectangle(new SolidBrush(_clr_hightlight_back), lr);
+      using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
+        g.FillRectangle(back_brush, lr);
 
-      g.DrawString(_row_head_head_text, _row_head_head_font, new SolidBrush(ForeColor), lr, tmp_string_head_format);
+      using (SolidBrush fore_brush = new SolidBrush(ForeColor))
+        g.DrawString(_row_head_head_text, _row_head_head_font, fore_brush, lr, tmp_string_head_format);
       lr.Inflate(1, 1);
-      g.DrawRectangle(new Pen(_clr_frame), lr);
+      using (Pen frame_pen = new Pen(_clr_frame))
+        g.DrawRectangle(frame_pen, lr);
     }
     protected void infoheader_paint(PaintEventArgs e)
     {
