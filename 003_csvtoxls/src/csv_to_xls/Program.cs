@@ -31,7 +31,8 @@ namespace csv_to_xls
 		static recMemberTypeList parse_type_list(string str)
 		{
 			string rec_name = string.Empty;
-			var colonIdx = str.IndexOf(',');
+			var bracketIdx = str.IndexOf('[');
+			var colonIdx = bracketIdx >= 0 ? str.IndexOf(',', 0, bracketIdx) : str.IndexOf(',');
 			if (colonIdx >= 0)
 			{
 				var rec_name_full = str.Substring(0, colonIdx);
