@@ -109,7 +109,7 @@ namespace uds_comm{
                 data = (Data16 * resolution) + offset ;
                 flag = EnumDataFlag.OK; 
             }else{
-                data = (Data16 * resolution) + offset ;
+                data = 0 ;
                 flag = EnumDataFlag.NA ;
             }
         }
