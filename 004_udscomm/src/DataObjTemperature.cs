@@ -29,7 +29,7 @@ namespace uds_comm{
             try{
                 byte bval = System.Convert.ToByte( fData / resolution - offset );
                 setValue(bval);
-            }catch(System.Exception ){ }
+            }catch(System.Exception ){ setValue(invValue); }
  
         }
 
@@ -152,7 +152,7 @@ namespace uds_comm{
             try{
                 ushort fval = System.Convert.ToUInt16( fData / resolution - offset );
                 setValue(fval);
-            }catch(System.Exception ){ }
+            }catch(System.Exception ){ setValue(invValue); }
  
         }
 
@@ -191,6 +191,7 @@ namespace uds_comm{
         public int ValueInt32{ get{ return System.Convert.ToInt32( data ) ;}}
         public string ValueString{ get{
             if( isDataNA ) return "N/A" ;
+            if( isDataInv ) return "N/A" ;
             if( isShort ) return "Temperature Sense Short";
             if( isDrop ) return "CycloidShed";
             return string.Format("{0:f0} ℃",data);
