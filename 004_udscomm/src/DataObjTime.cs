@@ -110,7 +110,7 @@ namespace uds_comm{
         }}
     }
     public struct udsTime4_16{
-        public static readonly ushort invValue = 0xFF ;
+        public static readonly ushort invValue = 0xFFFF ;
         public enum EnumDataFlag{ OK=0, NA}
         public const float resolution = (float)1;
         public const float offset = (float)0;
