@@ -15,6 +15,7 @@ namespace uds_comm
         internal override void post_process()
         {
             base.post_process();
+            _list.Clear();
 
             if (_rx_buffer == null
                  || (!isPositiveResponse))
@@ -50,6 +51,7 @@ namespace uds_comm
         internal override void post_process()
         {
             base.post_process();
+            _list.Clear();
 
             if (_rx_buffer == null
                  || (!isPositiveResponse))
