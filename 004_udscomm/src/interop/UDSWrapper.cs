@@ -178,11 +178,17 @@ namespace uds_comm.interop
             ptr_rsp = marshalToPointer(struct_); //new only for rx buffer
 
 
-            ptr_tx = Marshal.AllocHGlobal(Marshal.SizeOf(buffer[0]) * buffer.Length);
+            ptr_tx = IntPtr.Zero;
             try
             {
+                ptr_tx = Marshal.AllocHGlobal(Marshal.SizeOf(buffer[0]) * buffer.Length);
                 Marshal.Copy(buffer, 0, ptr_tx, buffer.Length);
                 result = UDSWrapper.app_transmit(txSduId, ptr_tx, length, timeOutMs, ptr_rsp);  
+            }
+            catch
+            {
+                Marshal.FreeHGlobal(ptr_rsp);
+                throw;
             }
             finally
             {
