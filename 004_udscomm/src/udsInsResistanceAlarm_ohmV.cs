@@ -41,7 +41,9 @@ namespace uds_comm{
         }
 
         public static udsInsResistanceAlarm_ohmV InstanceNA(){
-            return new udsInsResistanceAlarm_ohmV(invValue);
+            udsInsResistanceAlarm_ohmV v = new udsInsResistanceAlarm_ohmV(invValue);
+            v.flag = EnumDataFlag.NA;
+            return v;
         }
         void set_to_na(){
             data = 0 ;
