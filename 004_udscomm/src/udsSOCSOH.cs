@@ -56,6 +56,7 @@ namespace uds_comm
             }
             catch (Exception)
             {
+                raw_data16 = invValue;
             }
         }
 
