@@ -101,7 +101,7 @@ namespace uds_comm
                 {
                     return "N/A";
                 }
-                return data.ToString() + " Milliseconds";
+                return (data * 10).ToString() + " Milliseconds";
             }
         }
         public string ValueStringNoUnit
