@@ -126,6 +126,10 @@ namespace uds_comm
 			{
 				if (is_primitive_type(_inv_value))
 				{
+					if (_inv_value is Boolean)
+					{
+						return sizeof(Boolean);
+					}
 					return Marshal.SizeOf(_inv_value);
 				}
 				throw new ArgumentException();
