@@ -27,7 +27,7 @@ namespace uds_comm{
             try{
                 ushort fval = System.Convert.ToUInt16( fData / resolution );
                 setValue(fval);
-            }catch(System.Exception ){ }
+            }catch(System.Exception ){ setValue(invValue); }
          }
         public void setValue(ushort Data16){
             raw_data16 = Data16 ;

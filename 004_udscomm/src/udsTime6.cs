@@ -40,6 +40,7 @@ namespace uds_comm
             }
             catch (Exception)
             {
+                setValue(invValue);
             }
         }
 

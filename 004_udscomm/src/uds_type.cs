@@ -548,6 +548,7 @@ namespace uds_comm
             }
             catch(System.Exception)
             {
+                setValue(invValue);
             }
 		}
         public void setValue(UInt16 Data16)
@@ -803,6 +804,7 @@ namespace uds_comm
             }
             catch(System.Exception)
             {
+                setValue(invValue);
             }
         }
         public void setValue(UInt16 data16)
@@ -938,6 +940,7 @@ namespace uds_comm
             }
             catch(System.Exception)
             {
+                setValue(invValue);
             }
         }
         public void setValue(UInt16 Data16)
@@ -1081,6 +1084,7 @@ namespace uds_comm
             }
             catch(System.Exception)
             {
+                setValue(invValue);
             }
         }
         public void setValue(UInt16 Data16)
@@ -1281,6 +1285,7 @@ namespace uds_comm
             }
             catch(System.Exception)
             {
+                setValue(unchecked((UInt16)invValue));
             }
         }
         public void setValue(UInt16 Data16)
