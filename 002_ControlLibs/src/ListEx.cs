@@ -108,10 +108,15 @@ namespace ControlLibs
             Rectangle rect_value = new Rectangle( rect_key.Right, rect.Top, rect.Width - rect_key.Width, rect.Height );
             base.draw_item( g, rect_value, row, col, clrValueBack, clrValueFore );
             rect_key.Inflate( -1, -1 );
-            g.FillRectangle( new SolidBrush( _clr_hightlight_back ), rect_key );
-            var fmt = new StringFormat( StringFormatFlags.NoWrap ) { Alignment = _key_align_h, LineAlignment = _key_align_v };
-            g.DrawString( kvp.Key ?? string.Empty, _cell_font, new SolidBrush( ForeColor ), rect_key, fmt );
-            g.DrawLine( new Pen( _clr_frame ), rect_value.Left, rect.Top, rect_value.Left, rect.Bottom );
+            using( var back_brush = new SolidBrush( _clr_hightlight_back ) )
+            using( var fmt = new StringFormat( StringFormatFlags.NoWrap ) { Alignment = _key_align_h, LineAlignment = _key_align_v } )
+            using( var fore_brush = new SolidBrush( ForeColor ) )
+            using( var frame_pen = new Pen( _clr_frame ) )
+            {
+                g.FillRectangle( back_brush, rect_key );
+                g.DrawString( kvp.Key ?? string.Empty, _cell_font, fore_brush, rect_key, fmt );
+                g.DrawLine( frame_pen, rect_value.Left, rect.Top, rect_value.Left, rect.Bottom );
+            }
         }
     }
 }

@@ -64,10 +64,12 @@ namespace ControlLibs
             Graphics g = e.Graphics;
             RectangleF rf_head = draw_head( g );
             RectangleF rf_body = new RectangleF( 0, rf_head.Bottom, Width - 1, Height - rf_head.Height - 1 );
-            var fmt = new StringFormat( StringFormatFlags.NoWrap ) { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
-            g.DrawString( _info_text, _info_font, new SolidBrush( ForeColor ), rf_body, fmt );
+            using( var fmt = new StringFormat( StringFormatFlags.NoWrap ) { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center } )
+            using( var fore_brush = new SolidBrush( ForeColor ) )
+                g.DrawString( _info_text, _info_font, fore_brush, rf_body, fmt );
             if( HeaderFrameEnable )
-                g.DrawRectangle( new Pen( _clr_frame ), rf_body.Left, rf_body.Top, rf_body.Width, rf_body.Height );
+                using( var frame_pen = new Pen( _clr_frame ) )
+                    g.DrawRectangle( frame_pen, rf_body.Left, rf_body.Top, rf_body.Width, rf_body.Height );
         }
     }
 }

@@ -35,14 +35,16 @@ namespace ControlLibs
         {
             Graphics g = e.Graphics;
             Rectangle rect = ClientRectangle;
-            g.FillRectangle( new SolidBrush( BackColor ), rect );
+            using( var back_brush = new SolidBrush( BackColor ) )
+                g.FillRectangle( back_brush, rect );
             int range = Maximum - Minimum;
             float ratio = range > 0 ? (float)( Value - Minimum ) / range : 0f;
-            g.FillRectangle( new SolidBrush( ForeColor ), rect.Left, rect.Top, rect.Width * ratio, rect.Height );
+            using( var fore_brush = new SolidBrush( ForeColor ) )
+                g.FillRectangle( fore_brush, rect.Left, rect.Top, rect.Width * ratio, rect.Height );
             g.DrawRectangle( SystemPens.ControlDark, rect.Left, rect.Top, rect.Width - 1, rect.Height - 1 );
             string text = string.IsNullOrEmpty( Text ) ? string.Format( "{0}%", (int)( ratio * 100 ) ) : Text;
-            var fmt = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
-            g.DrawString( text, Font, SystemBrushes.ControlText, rect, fmt );
+            using( var fmt = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center } )
+                g.DrawString( text, Font, SystemBrushes.ControlText, rect, fmt );
         }
     }
 }

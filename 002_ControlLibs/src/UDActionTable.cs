@@ -448,9 +448,10 @@ namespace ControlLibs
 					return;
 				e.DrawBackground();
 				e.DrawFocusRectangle();
-				e.Graphics.DrawString(
-				  _refx.Items[e.Index].ToString(), e.Font,
-				  new SolidBrush( e.ForeColor ), e.Bounds.X, e.Bounds.Y + 3 );
+				using( SolidBrush fore_brush = new SolidBrush( e.ForeColor ) )
+					e.Graphics.DrawString(
+					  _refx.Items[e.Index].ToString(), e.Font,
+					  fore_brush, e.Bounds.X, e.Bounds.Y + 3 );
 			}
 
 			public override void setAligmentH( System.Drawing.ContentAlignment alignH )
