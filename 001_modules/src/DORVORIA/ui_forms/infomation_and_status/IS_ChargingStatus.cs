@@ -97,6 +97,10 @@ namespace DORVORIA.ui_forms.infomation_and_status
             {
                 components.Dispose();
             }
+            if (disposing && _charging_ui_mgr != null)
+            {
+                _charging_ui_mgr.Dispose();
+            }
             base.Dispose(disposing);
         }
 

@@ -118,6 +118,10 @@ namespace DORVORIA.ui_forms.infomation_and_status
             {
                 components.Dispose();
             }
+            if (disposing && _ind_view_mgr != null)
+            {
+                _ind_view_mgr.Dispose();
+            }
             base.Dispose(disposing);
         }
 
