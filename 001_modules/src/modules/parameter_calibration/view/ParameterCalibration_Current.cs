@@ -215,6 +215,10 @@ namespace modules.parameter_calibration.view
 
             List<UDSDIDGetCalibrationArray_Current.UnitData> CalibrationList= new List<UDSDIDGetCalibrationArray_Current.UnitData>();
             var convert_data = this.convert_to_save_data(subClassification);
+            if (convert_data == null)
+            {
+                return false;
+            }
             foreach(var item in convert_data.convert_to_uds_unit_data())
             {
                 CalibrationList.Add(item as UDSDIDGetCalibrationArray_Current.UnitData);                

@@ -109,6 +109,10 @@ namespace modules.parameter_calibration.view
 
             List<UDSDIDGetCalibrationArray_Insulation.UnitData> CalibrationList= new List<UDSDIDGetCalibrationArray_Insulation.UnitData>();
             var convert_data = this.convert_to_save_data(subClassification);
+            if (convert_data == null)
+            {
+                return false;
+            }
             foreach(var item in convert_data.convert_to_uds_unit_data())
             {
                 CalibrationList.Add(item as UDSDIDGetCalibrationArray_Insulation.UnitData);                
