@@ -233,7 +233,7 @@ namespace modules.data_upload.bin_search
         /// </summary>
         private void read_all_date_time_imp(IEnumerable<flashSortIndex> sortIndexList)
         {
-            bool bError;
+            bool bReadOk;
 
             foreach (var blk in sortIndexList)
             {
@@ -242,7 +242,7 @@ namespace modules.data_upload.bin_search
                 if (!is_bw_running()) return;
 
                 // 读一个page的所有数据，包括 page spare data
-                var ff = read_page_spare_data_uds(blk.bid, blk.pid, out bError);
+                var ff = read_page_spare_data_uds(blk.bid, blk.pid, out bReadOk);
 
                 // null means the read failed or returned fewer bytes than a spare area holds.
                 if (ff != null)
@@ -304,7 +304,7 @@ namespace modules.data_upload.bin_search
         {
             int left = 0;
             int right = seqList.Count - 1;
-            bool bError;
+            bool bReadOk;
 
             if (_enable_dump)
             {
@@ -317,8 +317,8 @@ namespace modules.data_upload.bin_search
                 // to be read separately below.
                 var mid = (left + right) / 2;
 
-                var valMid = read_date_time(seqList[mid], out bError); // 读取中间时间
-                if (!bError) break;
+                var valMid = read_date_time(seqList[mid], out bReadOk); // 读取中间时间
+                if (!bReadOk) break;
 
                 if (_enable_dump)
                 {
@@ -350,8 +350,8 @@ namespace modules.data_upload.bin_search
                     // Worked example with times [10,20,30,40] and key 25: mid 1 (20) sets left to
                     // 1, mid 2 (30) sets right to 2, and the window 1..2 then reads 30 on the
                     // right; since 20 <= 25 < 30 it returns seqList[1] with time 20.
-                    var valRight = read_date_time(seqList[right], out bError);
-                    if (!bError) break;
+                    var valRight = read_date_time(seqList[right], out bReadOk);
+                    if (!bReadOk) break;
 
                     if (_enable_dump)
                     {
@@ -449,7 +449,7 @@ namespace modules.data_upload.bin_search
         {
             int left = 0;
             int right = seqList.Count - 1;
-            bool bError;
+            bool bReadOk;
 
             if (_enable_dump)
             {
@@ -462,8 +462,8 @@ namespace modules.data_upload.bin_search
                 // neighbour is read separately.
                 var mid = (left + right + 1) / 2;
 
-                var valMid = read_date_time(seqList[mid], out bError); // 读取中间时间
-                if (!bError) break;
+                var valMid = read_date_time(seqList[mid], out bReadOk); // 读取中间时间
+                if (!bReadOk) break;
 
                 if (_enable_dump)
                 {
@@ -492,8 +492,8 @@ namespace modules.data_upload.bin_search
 
                 if (right - left <= 1) // 到了最后一次循环
                 {
-                    var valLeft = read_date_time(seqList[left], out bError);
-                    if (!bError) break;
+                    var valLeft = read_date_time(seqList[left], out bReadOk);
+                    if (!bReadOk) break;
                     if (_enable_dump)
                     {
                         var log = string.Format("search_r_imp, read_date_time, val_left: {0}, {1}, {2}, {3}",
@@ -580,7 +580,7 @@ namespace modules.data_upload.bin_search
         {
             int left = 0;
             int right = posList.Count - 1;
-            bool bError1, bError2;
+            bool bReadOk1, bReadOk2;
             int mid;
             uint val_left = 0, val_mid = 0;
 
@@ -595,9 +595,9 @@ namespace modules.data_upload.bin_search
                 // two-wide window mid is right.
                 mid = (left + right + 1) / 2;
 
-                val_left = read_date_time(posList[left], out bError1);
-                val_mid = read_date_time(posList[mid], out bError2);
-                if (!bError1 || !bError2) break;
+                val_left = read_date_time(posList[left], out bReadOk1);
+                val_mid = read_date_time(posList[mid], out bReadOk2);
+                if (!bReadOk1 || !bReadOk2) break;
 
                 if (_enable_dump)
                 {
@@ -711,9 +711,9 @@ namespace modules.data_upload.bin_search
         {
             int left = 0;
             int right = posList.Count - 1;
-            bool bError1, bError2;
+            bool bReadOk1, bReadOk2;
             int mid;
-            uint val_l = 0, val_mid = 0;
+            uint val_right = 0, val_mid = 0;
             // Collects each readable right-end time; only whether it is empty is used, to choose a
             // direction when right is unreadable.
             var valid_first = new List<uint>();
@@ -727,17 +727,16 @@ namespace modules.data_upload.bin_search
             {
                 mid = (left + right) / 2;
 
-                // val_l holds the time at right, not at left.
-                val_l = read_date_time(posList[right], out bError1);
-                val_mid = read_date_time(posList[mid], out bError2);
-                if (!bError1 || !bError2) break;
+                val_right = read_date_time(posList[right], out bReadOk1);
+                val_mid = read_date_time(posList[mid], out bReadOk2);
+                if (!bReadOk1 || !bReadOk2) break;
 
                 if (_enable_dump)
                 {
                     var log = string.Format(
                         "search_min_imp, read_date_time, val_right: {0}, {1}, {2}, {3}; val_mid: {4}, {5}, {6}, {7}",
                         _model.lineSectionIdToFlashSortIndex(posList[right]),
-                        val_l, val_l.ToString("X8"), udsTime1.convert_dt32_to_datetime(val_l),
+                        val_right, val_right.ToString("X8"), udsTime1.convert_dt32_to_datetime(val_right),
                         _model.lineSectionIdToFlashSortIndex(posList[mid]),
                         val_mid, val_mid.ToString("X8"), udsTime1.convert_dt32_to_datetime(val_mid));
 
@@ -745,9 +744,9 @@ namespace modules.data_upload.bin_search
                     Console.WriteLine(log);
                 }
 
-                if (!is_dt_invalid(val_l)) // 收集更新合成的有效时间
+                if (!is_dt_invalid(val_right)) // 收集更新合成的有效时间
                 {
-                    valid_first.Add(val_l);
+                    valid_first.Add(val_right);
                 }
 
                 // Here right is left + 1 and mid equals left. A readable mid wins, then a readable
@@ -769,19 +768,19 @@ namespace modules.data_upload.bin_search
                         return new flashBinSearchResult(val_mid, posList[mid]);
                     }
 
-                    if (!is_dt_invalid(val_l))
+                    if (!is_dt_invalid(val_right))
                     {
                         if (_enable_dump)
                         {
                             var log = string.Format("search_min_imp OK val_right: {0}, {1}, {2}, {3}",
                                 _model.lineSectionIdToFlashSortIndex(posList[right]),
-                                val_l, val_l.ToString("X8"), udsTime1.convert_dt32_to_datetime(val_l));
+                                val_right, val_right.ToString("X8"), udsTime1.convert_dt32_to_datetime(val_right));
 
                             Trace.WriteLine(log);
                             Console.WriteLine(log);
                         }
 
-                        return new flashBinSearchResult(val_l, posList[right]);
+                        return new flashBinSearchResult(val_right, posList[right]);
                     }
 
                     if (_enable_dump)
@@ -797,7 +796,7 @@ namespace modules.data_upload.bin_search
                 // An unreadable right end pulls right inward until some readable right end has
                 // been seen; after that it pushes left outward instead. With [10,20,FF,FF] the
                 // first step sets right to 1 and the search returns 10.
-                if (is_dt_invalid(val_l))
+                if (is_dt_invalid(val_right))
                 {
                     if (valid_first.Count == 0) // 如果之前全部读不出来
                         right = mid;
@@ -810,7 +809,7 @@ namespace modules.data_upload.bin_search
                 }
                 else
                 {
-                    if (val_mid <= val_l)
+                    if (val_mid <= val_right)
                     {
                         right = mid;
                     }
@@ -836,25 +835,25 @@ namespace modules.data_upload.bin_search
         /// Resolves a search-list position through sortTable to block, page and section, then reads
         /// that section's stored time.
         /// </summary>
-        protected uint read_date_time(int sortId, out bool bError)
+        protected uint read_date_time(int sortId, out bool bReadOk)
         {
             var fsid = _model.sortTable[sortId];
-            return read_date_time(fsid.bid, fsid.pid, fsid.sid, out bError);
+            return read_date_time(fsid.bid, fsid.pid, fsid.sid, out bReadOk);
         }
 
         /// <summary>
         /// Every time read goes through the diagnostic path.
         /// </summary>
-        protected uint read_date_time(ushort blockId, ushort pageIdInBlock, ushort sectionIdInPage, out bool bError)
+        protected uint read_date_time(ushort blockId, ushort pageIdInBlock, ushort sectionIdInPage, out bool bReadOk)
         {
-            return read_date_time_uds(blockId, pageIdInBlock, sectionIdInPage, out bError);
+            return read_date_time_uds(blockId, pageIdInBlock, sectionIdInPage, out bReadOk);
         }
 
         /// <summary>
-        /// Reads dateTimeLength bytes at the section's time address. On success it sets bError to
-        /// true; on a failed or short read it sets bError to false and returns 0.
+        /// Reads dateTimeLength bytes at the section's time address. On success it sets bReadOk to
+        /// true; on a failed or short read it sets bReadOk to false and returns 0.
         /// </summary>
-        protected uint read_date_time_uds(ushort blockId, ushort pageIdInBlock, ushort sectionIdInPage, out bool bError)
+        protected uint read_date_time_uds(ushort blockId, ushort pageIdInBlock, ushort sectionIdInPage, out bool bReadOk)
         {
             var daddr = _model.getDateTimeAddress(blockId, pageIdInBlock, sectionIdInPage);
             var dtlen = _model.oobFreeTypeData[0].dateTimeLength;
@@ -867,36 +866,36 @@ namespace modules.data_upload.bin_search
                 // the first four bytes after reversal, which are the last four read, are used.
                 Array.Reverse(ret);
                 var dt = BitConverter.ToUInt32(ret, 0);
-                bError = true;
+                bReadOk = true;
                 return dt;
             }
 
-            bError = false;
+            bReadOk = false;
             return 0;
         }
 
         /// <summary>
         /// Reads a page's whole spare area in one request and wraps it in flashPageSpareData. On a
-        /// failed or short read it returns null with bError false.
+        /// failed or short read it returns null with bReadOk false.
         /// </summary>
-        protected flashPageSpareData read_page_spare_data_uds(ushort bid, ushort pid, out bool bError)
+        protected flashPageSpareData read_page_spare_data_uds(ushort bid, ushort pid, out bool bReadOk)
         {
             var addr = _model.getPageSpareStartAddress(bid, pid);
-            var ran = _model.bytesPerPageSpare;
+            var spareLen = _model.bytesPerPageSpare;
 
-            var ret = _upload_reader.qreadAddressData(addr, ran);
+            var ret = _upload_reader.qreadAddressData(addr, spareLen);
 
-            if (ret != null && ret.Length >= ran)
+            if (ret != null && ret.Length >= spareLen)
             {
                 var psd = new flashPageSpareData(_model, bid, pid);
 
                 psd.fillData(ret, 0);
 
-                bError = true;
+                bReadOk = true;
                 return psd;
             }
 
-            bError = false;
+            bReadOk = false;
             return null;
         }
         #endregion
@@ -929,12 +928,12 @@ namespace modules.data_upload.bin_search
 
         #region utils
         /// <summary>
-        /// Only the all-ones value counts as invalid; 0, which a failed read returns, is treated as
-        /// a real time.
+        /// Only the all-ones value counts as invalid; 0, which a failed read returns, is caught by
+        /// the searches through the read flag instead.
         /// </summary>
         protected bool is_dt_invalid(uint dt)
         {
-            return dt == 0xFFFFFFFF;
+            return dt == udsTime1.invValue;
         }
 
         /// <summary>
