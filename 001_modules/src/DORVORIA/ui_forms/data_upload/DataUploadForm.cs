@@ -203,7 +203,7 @@ namespace DORVORIA.ui_forms.data_upload
 
         /// <summary>
         /// Handles the end of data-mode entry. The result array holds: [0] the read error, [1] the
-        /// device run mode, [2] the history record count, [3] the fault archive position counter,
+        /// device run mode, [2] and [3] the lowest and highest sort section ids,
         /// [4] the flash sort list and [5] the wait dialog.
         /// </summary>
         private void bw_mode_changed_event(object sender, RunWorkerCompletedEventArgs e)
@@ -213,12 +213,12 @@ namespace DORVORIA.ui_forms.data_upload
                 object[] result = e.Result as object[];
                 var read_error_type = (dataUploadUi.readErrorEnum)result[0];
                 var sessionType = (UDSDIDQueryBCUBasicState.HostRunModeEnum)result[1];
-                uint historyRecordCount = (uint)result[2];
-                uint horrorfaultArchivePosCounter = (uint)result[3];
+                uint ssidMin = (uint)result[2];
+                uint ssidMax = (uint)result[3];
                 var flashSortList = (result[4] as List<KeyValuePair<flashSortIndex, uint>>);
-                var tryCloseMyFlags = result[5] as waitForm;
+                var waitDlg = result[5] as waitForm;
 
-                waitForm.tryClose(tryCloseMyFlags as Form);
+                waitForm.tryClose(waitDlg);
 
                 var uiRealtimeInfo = _frm_main.getRealTimeInfoUi();
                 if (uiRealtimeInfo != null)
@@ -230,7 +230,7 @@ namespace DORVORIA.ui_forms.data_upload
                 // Any other outcome resets the page list and clears the grid.
                 if (UDSDIDQueryBCUBasicState.HostRunModeEnum.UDS_REQ_HOST_MODE_BASIC_STATUS == sessionType && dataUploadUi.readErrorEnum.ERROR_NONE == read_error_type)
                 {
-                    _page_data_list.init(historyRecordCount, horrorfaultArchivePosCounter, flashSortList);
+                    _page_data_list.init(ssidMin, ssidMax, flashSortList);
                     _grid_ui_process.clearAllGridTable();
                     _data_upload_ui.startPageRead(page_data_finished_event_handler, _page_data_list.sectionIdMin, _page_data_list.sectionIdMax);
                     // The page read runs in the background across sectionIdMin to sectionIdMax.
@@ -376,11 +376,11 @@ namespace DORVORIA.ui_forms.data_upload
         /// </summary>
         private void asyncGetFirstPageDataCallBack(IAsyncResult result)
         {
-            var taskland = (waitForm.asyncShowDialogDelegate)((AsyncResult)result).AsyncDelegate;
-            taskland.EndInvoke(result);
+            var showDialogCall = (waitForm.asyncShowDialogDelegate)((AsyncResult)result).AsyncDelegate;
+            showDialogCall.EndInvoke(result);
             WindowsFormsControlInvoke.Invoke(this, new Action(() =>
             {
-                waitForm tryCloseMyFlags = result.AsyncState as waitForm;
+                waitForm waitDlg = result.AsyncState as waitForm;
                 if (_page_data_list.dspPageListCount <= 0)
                 {
                     lblPageId.Text = string.Empty;
@@ -395,7 +395,7 @@ namespace DORVORIA.ui_forms.data_upload
                 btnReadNext.Enabled = true;
                 btnExport.Enabled = true;
 
-                waitForm.tryClose(tryCloseMyFlags);
+                waitForm.tryClose(waitDlg);
             }));
         }
 
@@ -405,11 +405,11 @@ namespace DORVORIA.ui_forms.data_upload
         /// </summary>
         private void asyncGetNextPageDataCallBack(IAsyncResult result)
         {
-            var taskland = (waitForm.asyncShowDialogDelegate)((AsyncResult)result).AsyncDelegate;
-            taskland.EndInvoke(result);
+            var showDialogCall = (waitForm.asyncShowDialogDelegate)((AsyncResult)result).AsyncDelegate;
+            showDialogCall.EndInvoke(result);
             WindowsFormsControlInvoke.Invoke(this, new Action(() =>
             {
-                waitForm tryCloseMyFlags = result.AsyncState as waitForm;
+                waitForm waitDlg = result.AsyncState as waitForm;
                 if (_page_data_list.dspPageListCount <= 0)
                 {
                     lblPageId.Text = string.Empty;
@@ -440,7 +440,7 @@ namespace DORVORIA.ui_forms.data_upload
                 btnReadNext.Enabled = !_page_data_list.isAtEndDisplayPage();
                 btnExport.Enabled = true;
 
-                waitForm.tryClose(tryCloseMyFlags);
+                waitForm.tryClose(waitDlg);
             }));
         }
 
@@ -496,8 +496,8 @@ namespace DORVORIA.ui_forms.data_upload
         /// </summary>
         private void user_data_waiting_dlg_cb(IAsyncResult result)
         {
-            var taskland = (waitForm.asyncShowDialogDelegate)((AsyncResult)result).AsyncDelegate;
-            taskland.EndInvoke(result);
+            var showDialogCall = (waitForm.asyncShowDialogDelegate)((AsyncResult)result).AsyncDelegate;
+            showDialogCall.EndInvoke(result);
             WindowsFormsControlInvoke.Invoke(this, new Action(() =>
             {
                 _data_upload_ui.stopRangeHistoryRead();
