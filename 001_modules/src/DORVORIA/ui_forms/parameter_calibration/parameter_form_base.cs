@@ -103,9 +103,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
                 return;
             }
             this.c1DockingTab1.TabPages.Clear();
-            foreach (global::modules.parameter_calibration.view.ParameterCalibrationViewbase lgger in this._pc_json_mgr.processorList)
+            foreach (global::modules.parameter_calibration.view.ParameterCalibrationViewbase pageView in this._pc_json_mgr.processorList)
             {
-                C1.Win.C1Command.C1DockingTabPage page = this.add_tab_page(this.c1DockingTab1, lgger.PageCaptionText);
+                C1.Win.C1Command.C1DockingTabPage page = this.add_tab_page(this.c1DockingTab1, pageView.PageCaptionText);
                 SourceGrid.Grid grid = new SourceGrid.Grid();
                 grid.BackColor = page.BackColor;
                 page.Controls.Add(grid);
@@ -113,7 +113,7 @@ namespace DORVORIA.ui_forms.parameter_calibration
                 grid.SuspendLayout();
                 // init runs between SuspendLayout and ResumeLayout so that building rows and
                 // columns does not relayout the grid after each change.
-                lgger.init(grid);
+                pageView.init(grid);
                 grid.ResumeLayout(false);
             }
             this.c1DockingTab1.ResumeLayout(false);
@@ -311,9 +311,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
                     this.btnEnterCalibration.Enabled = true;
                     this.btnEnterCalibration.Text = this._btn_cap_enter_calibration;
                     this.set_calibration_cells_valid_mode(false);
-                    foreach(var lgger in this._pc_json_mgr.processorList)
+                    foreach(var pageView in this._pc_json_mgr.processorList)
                     {
-                        lgger.calibrationRestoreBackColor();
+                        pageView.calibrationRestoreBackColor();
                     }
                 }
                 else
@@ -321,9 +321,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
                     this.btnEnterCalibration.Enabled = false;
                     this.btnEnterCalibration.Text = this._btn_cap_enter_calibration;
                     this.set_calibration_cells_valid_mode(false);
-                    foreach (var lgger in this._pc_json_mgr.processorList)
+                    foreach (var pageView in this._pc_json_mgr.processorList)
                     {
-                        lgger.calibrationRestoreBackColor();
+                        pageView.calibrationRestoreBackColor();
                     }
                 }
             });
@@ -349,9 +349,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
                     this.set_calibration_cells_valid_mode(true);
                     this.read_all_system_and_calibration();
 
-                    foreach(var lgger in this._pc_json_mgr.processorList)
+                    foreach(var pageView in this._pc_json_mgr.processorList)
                     {
-                        lgger.checkAndSetDiffColor();
+                        pageView.checkAndSetDiffColor();
                     }
                 }
                 else
@@ -361,9 +361,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
                     this.btnLoad.Visible = this.btnSave.Visible = this.btnWrite.Visible = this.btnRead.Visible = false;
                     this.btnRestoreToSystemValue.Visible = false;
                     this.set_calibration_cells_valid_mode(false);
-                    foreach (var lgger in this._pc_json_mgr.processorList)
+                    foreach (var pageView in this._pc_json_mgr.processorList)
                     {
-                        lgger.calibrationRestoreBackColor();
+                        pageView.calibrationRestoreBackColor();
                     }
                 }
             }
@@ -375,9 +375,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
                 this.btnRestoreToSystemValue.Visible = false;
 
                 this.set_calibration_cells_valid_mode(false);
-                foreach (var lgger in this._pc_json_mgr.processorList)
+                foreach (var pageView in this._pc_json_mgr.processorList)
                 {
-                    lgger.calibrationRestoreBackColor();
+                    pageView.calibrationRestoreBackColor();
                 }
             }
         }
@@ -421,9 +421,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
         {
             if (null == this._pc_json_mgr) { return; }
             StringBuilder sb = new StringBuilder();
-            foreach (global::modules.parameter_calibration.view.ParameterCalibrationViewbase lgger in this._pc_json_mgr.processorList)
+            foreach (global::modules.parameter_calibration.view.ParameterCalibrationViewbase pageView in this._pc_json_mgr.processorList)
             {
-                List<ParameterCalibration_SubClassification> changedList = lgger.write_page_calibrataion_data_to_device();
+                List<ParameterCalibration_SubClassification> changedList = pageView.write_page_calibrataion_data_to_device();
                 if (null != changedList && changedList.Count > 0)
                 {
                     StringBuilder sb2 = new StringBuilder();
@@ -433,7 +433,7 @@ namespace DORVORIA.ui_forms.parameter_calibration
                     {
                         sb2.Remove(lastIndex, sb2.Length - lastIndex);
                     }
-                    sb2.Insert(0, string.Format("{0}< ", lgger.PageCaptionText)).Append(">");
+                    sb2.Insert(0, string.Format("{0}< ", pageView.PageCaptionText)).Append(">");
 
                     // Each page adds "text;  "; after the loop everything from the last ';' on is
                     // removed, so pages A and B give "A< x>;  B< z>".
@@ -465,9 +465,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
             this.btnWrite.Enabled = false;
             if (null != this._pc_json_mgr && null != this._pc_json_mgr.processorList)
             {
-                foreach (var lgger in this._pc_json_mgr.processorList)
+                foreach (var pageView in this._pc_json_mgr.processorList)
                 {
-                    lgger.checkAndSetDiffColor();
+                    pageView.checkAndSetDiffColor();
                 }
             }
             this.on_write_to_dev_process();
@@ -504,9 +504,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
             // Each processor adds its page's calibration values to the one collection, which is
             // written to the chosen file; writeToFile returning false shows the save-failed
             // message.
-            foreach(var lgger in this._pc_json_mgr.processorList)
+            foreach(var pageView in this._pc_json_mgr.processorList)
             {
-                lgger.saveCalibrationToData(data_collection);
+                pageView.saveCalibrationToData(data_collection);
             }
 
             if(!data_collection.writeToFile(sfdlg.FileName))
@@ -550,9 +550,9 @@ namespace DORVORIA.ui_forms.parameter_calibration
             }
 
             List<String> lostpageList = new List<string>();
-            foreach (var lgger in this._pc_json_mgr.processorList)
+            foreach (var pageView in this._pc_json_mgr.processorList)
             {
-                lgger.loadCalibrationFromData(data_collection);
+                pageView.loadCalibrationFromData(data_collection);
             }
 
             // Page names are joined with ", ", and the text from the last comma on is removed
@@ -581,11 +581,11 @@ namespace DORVORIA.ui_forms.parameter_calibration
         private void read_all_system_and_calibration()
         {
             if (null == this._pc_json_mgr || null == this._pc_json_mgr.processorList) { return; }
-            foreach (var logger in this._pc_json_mgr.processorList)
+            foreach (var pageView in this._pc_json_mgr.processorList)
             {
-                logger.update_system_value();
-                logger.update_calibration_value();
-                logger.checkAndSetDiffColor();
+                pageView.update_system_value();
+                pageView.update_calibration_value();
+                pageView.checkAndSetDiffColor();
             }
         }
 
