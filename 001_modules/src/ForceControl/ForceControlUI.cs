@@ -584,10 +584,10 @@ namespace ForceControl
                     }
 
                     // 其实本不必调用下面的2个函数，但实测UDS未支持HSS时，不调用的话约20秒后会丢失通讯
-                    var hss_input_actr_even = new UDSDIDHssStatusList();
-                    _uds_comm.Transmit(hss_input_actr_even);
-                    var hss_u_list = new UDSDIDHssVoltageList();
-                    _uds_comm.Transmit(hss_u_list);
+                    var hssStatusCmd = new UDSDIDHssStatusList();
+                    _uds_comm.Transmit(hssStatusCmd);
+                    var hssVoltageCmd = new UDSDIDHssVoltageList();
+                    _uds_comm.Transmit(hssVoltageCmd);
 
                     //状态变化通告
                     status_notify(arg);

@@ -43,11 +43,10 @@ namespace models.dtu_config
             return _dtu_run_status_dicts[runStatus];
         }
 
-        public string parseVender(byte runStatus)
+        public string parseVender(byte venderCode)
         {
-            // Looks up the SIM carrier table despite the parameter name.
-            if (!_sim_vender_dicts.ContainsKey(runStatus)) return "N/A";
-            return _sim_vender_dicts[runStatus];
+            if (!_sim_vender_dicts.ContainsKey(venderCode)) return "N/A";
+            return _sim_vender_dicts[venderCode];
         }
 
         public DtuConfig()

@@ -76,9 +76,9 @@ namespace models.config_base
             {
                 using (StreamReader file = File.OpenText(filePath))
                 {
-                    JsonSerializer hannel = new JsonSerializer();
+                    JsonSerializer serializer = new JsonSerializer();
 
-                    t = (T)hannel.Deserialize(file, typeof(T));
+                    t = (T)serializer.Deserialize(file, typeof(T));
                     t._str_file_path = filePath;
                 }
             }
