@@ -158,14 +158,13 @@ namespace infomation_and_status.modules.system_overview
             dtu_update_notify(dtuStatus.getSignalIntensityPercent());
 
             // Error rate is built the same way in the cleared builder, comparing each reading's
-            // string against the not-available marker; has_data_inten is reused for the status
-            // error rate.
+            // string against the not-available marker.
             str.Clear();
             bool has_diag_err = (diag.errorRate != udsByte.InstanceNA().ValueString);
-            has_data_inten = (dtuStatus.getErrorRate().ValueString != udsByte.InstanceNA().ValueString);
+            bool has_data_err = (dtuStatus.getErrorRate().ValueString != udsByte.InstanceNA().ValueString);
             if (has_diag_err)
                 str.Append(diag.errorRate);
-            if (has_diag_err && has_data_inten)
+            if (has_diag_err && has_data_err)
                 str.Append("/" + dtuStatus.getErrorRate().ValueString);
             else
                 str.Append(dtuStatus.getErrorRate().ValueString);
