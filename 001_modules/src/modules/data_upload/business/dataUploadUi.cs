@@ -382,10 +382,10 @@ namespace modules.data_upload.business
                         var dt32Left = dt32_left;
                         var dt32Right = dt32_right;
                         // delete record out of date range
-                        var xx = records.Where(x => (x.recDateTime32 >= dt32Left && x.recDateTime32 <= dt32Right)).ToList();
+                        var inRange = records.Where(x => (x.recDateTime32 >= dt32Left && x.recDateTime32 <= dt32Right)).ToList();
                         // Only records whose timestamp lies inside the range are reported; a batch
                         // may therefore arrive with an empty list but still carry progress.
-                        args.addRange(xx);
+                        args.addRange(inRange);
                     }
                     else
                     {

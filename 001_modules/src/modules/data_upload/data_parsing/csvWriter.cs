@@ -142,9 +142,9 @@ namespace modules.data_upload.data_parsing
         {
             if (this._user_header_list == null || this._user_header_list.Count <= 0)
             {
-                List<object> records2 = this._export_support.parseObjectOrderAttribName(objToAdd);
-                this.write_head(records2);
-                return records2;
+                List<object> headerNames = this._export_support.parseObjectOrderAttribName(objToAdd);
+                this.write_head(headerNames);
+                return headerNames;
             } 
             
             for (int i = 0; i < this._user_header_list.Count; i++)

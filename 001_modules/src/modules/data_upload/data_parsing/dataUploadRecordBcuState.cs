@@ -143,9 +143,9 @@ namespace modules.data_upload.data_parsing {
         foreach (var rly_s in _relay_state_list) {
           // Each relay byte is read as a boolean through udsBool; true shows as the actuation text
           // and false as the break-off text, giving one string per relay in stream order.
-          uds_comm.udsBool under_merge_s 
+          uds_comm.udsBool relayBool 
             = new uds_comm.udsBool(new byte[] { rly_s }, 0, true);
-          relayStatusList.Add((bool)((uds_comm.udsTypeBase)under_merge_s).value
+          relayStatusList.Add((bool)((uds_comm.udsTypeBase)relayBool).value
             ? ResourceCulture.GetString("ACTUATION")
             : ResourceCulture.GetString("BREAK_OFF"));
         }

@@ -152,13 +152,13 @@ namespace modules.parameter_calibration.view
             var data= subClassification.getAllCalibrationValue();
 
             List<UDSDIDGetCalibrationArray_Charging.UnitData> CalibrationList= new List<UDSDIDGetCalibrationArray_Charging.UnitData>();
-            var testvalue = this.convert_to_save_data_charge_data(subClassification);
+            var saveData = this.convert_to_save_data_charge_data(subClassification);
             // Index 0 is passed because a charging record holds exactly one set of values; the
             // charging implementation of convert_to_uds_unit_data_item does not read the ID.
-            var value2 = testvalue.convert_to_uds_unit_data_item(0);
-            if (value2 == null)
+            var unitData = saveData.convert_to_uds_unit_data_item(0);
+            if (unitData == null)
                 return false;
-            CalibrationList.Add(value2 as UDSDIDGetCalibrationArray_Charging.UnitData);
+            CalibrationList.Add(unitData as UDSDIDGetCalibrationArray_Charging.UnitData);
             var uds_set_cmd = new UDSDIDSetCalibrationArray_Charging(subClassification.calibrationDid, CalibrationList);
             this._uds_comm.Transmit(uds_set_cmd);
             if (uds_set_cmd.isPositiveResponse == false)

@@ -734,44 +734,44 @@ namespace modules.parameter_calibration.view
                 return null;
             }
 
-            UDSDIDGetCalibrationArray_SOC.UnitData test = new UDSDIDGetCalibrationArray_SOC.UnitData();
+            UDSDIDGetCalibrationArray_SOC.UnitData unitData = new UDSDIDGetCalibrationArray_SOC.UnitData();
             if (values[0] == udsSOCSOH.invValue)
             {
-                test._value1 = new udsSOCSOH(udsSOCSOH.invValue);
+                unitData._value1 = new udsSOCSOH(udsSOCSOH.invValue);
             }
             else
             {
-                test._value1 = new udsSOCSOH(values[0]);
+                unitData._value1 = new udsSOCSOH(values[0]);
             }
 
             if (values[1] == udsSOCSOH.invValue)
             {
-                test._value2 = new udsSOCSOH(udsSOCSOH.invValue);
+                unitData._value2 = new udsSOCSOH(udsSOCSOH.invValue);
             }
             else
             {
-                test._value2 = new udsSOCSOH(values[1]);
+                unitData._value2 = new udsSOCSOH(values[1]);
             }
 
             if (values[2] == udsTime6.invValue)
             {
-                test._time1 = new udsTime6(udsTime6.invValue);
+                unitData._time1 = new udsTime6(udsTime6.invValue);
             }
             else
             {
-                test._time1 = new udsTime6(values[2]);
+                unitData._time1 = new udsTime6(values[2]);
             }
 
             if (values[3] == udsTime6.invValue)
             {
-                test._time2 = new udsTime6(udsTime6.invValue);
+                unitData._time2 = new udsTime6(udsTime6.invValue);
             }
             else
             {
-                test._time2 = new udsTime6(values[3]);
+                unitData._time2 = new udsTime6(values[3]);
             }
 
-            return test;
+            return unitData;
         }
     }
     /// <summary>
@@ -863,44 +863,44 @@ namespace modules.parameter_calibration.view
                 return null;
             }
 
-            UDSDIDGetCalibrationArray_SOCCalibrationConfig.UnitData test = new UDSDIDGetCalibrationArray_SOCCalibrationConfig.UnitData();
+            UDSDIDGetCalibrationArray_SOCCalibrationConfig.UnitData unitData = new UDSDIDGetCalibrationArray_SOCCalibrationConfig.UnitData();
             if (_cap_high_calib_average_volt == udsIndVoltage.invValue)
             {
-                test._value1 = new udsIndVoltage(udsIndVoltage.invValue);
+                unitData._value1 = new udsIndVoltage(udsIndVoltage.invValue);
             }
             else
             {
-                test._value1 = new udsIndVoltage(_cap_high_calib_average_volt);
+                unitData._value1 = new udsIndVoltage(_cap_high_calib_average_volt);
             }
 
             if (_cap_low_calib_average_volt == udsIndVoltage.invValue)
             {
-                test._value2 = new udsIndVoltage(udsIndVoltage.invValue);
+                unitData._value2 = new udsIndVoltage(udsIndVoltage.invValue);
             }
             else
             {
-                test._value2 = new udsIndVoltage(_cap_low_calib_average_volt);
+                unitData._value2 = new udsIndVoltage(_cap_low_calib_average_volt);
             }
 
             if (_cap_low_calib_soc == udsSOCSOH.invValue)
             {
-                test._value3 = new udsSOCSOH(udsSOCSOH.invValue);
+                unitData._value3 = new udsSOCSOH(udsSOCSOH.invValue);
             }
             else
             {
-                test._value3 = new udsSOCSOH(_cap_low_calib_soc);
+                unitData._value3 = new udsSOCSOH(_cap_low_calib_soc);
             }
 
             if (_cap_low_calib_delay == udsTime6.invValue)
             {
-                test._value4 = new udsTime6(udsTime6.invValue);
+                unitData._value4 = new udsTime6(udsTime6.invValue);
             }
             else
             {
-                test._value4 = new udsTime6(_cap_low_calib_delay);
+                unitData._value4 = new udsTime6(_cap_low_calib_delay);
             }
 
-            return test;
+            return unitData;
         }
 
         public override List<string> get_value_string_list()
@@ -986,27 +986,27 @@ namespace modules.parameter_calibration.view
                 return null;
             }
 
-            UDSDIDGetCalibrationArray_SOCConfig.UnitData test = new UDSDIDGetCalibrationArray_SOCConfig.UnitData();
+            UDSDIDGetCalibrationArray_SOCConfig.UnitData unitData = new UDSDIDGetCalibrationArray_SOCConfig.UnitData();
             if (_capacity_total == udsCapacity1.invValue)
             {
-                test._value1 = new udsCapacity1(udsCapacity1.invValue);
+                unitData._value1 = new udsCapacity1(udsCapacity1.invValue);
             }
             else
             {
-                test._value1 = new udsCapacity1(_capacity_total);
+                unitData._value1 = new udsCapacity1(_capacity_total);
             }
 
             if (_capacity_remain == udsCapacity1.invValue)
             {
-                test._value2 = new udsCapacity1(udsCapacity1.invValue);
+                unitData._value2 = new udsCapacity1(udsCapacity1.invValue);
             }
             else
             {
-                test._value2 = new udsCapacity1(_capacity_remain);
+                unitData._value2 = new udsCapacity1(_capacity_remain);
             }
 
 
-            return test;
+            return unitData;
         }
 
         public override List<string> get_value_string_list()

@@ -227,31 +227,31 @@ namespace BCFS.modules.infomation_and_status.charging_status.uiprocess
             // show NA rather than values from the previous update.
             foreach (JsonListableItem jitem in _list)
             {
-                dataStruct strTemp = jitem as dataStruct;
-                strTemp._temp_value = udsTempreture.InstanceNA().ValueString;
-                strTemp._vol_value = udsIndVoltage.InstanceNA().ValueString;
+                dataStruct row = jitem as dataStruct;
+                row._temp_value = udsTempreture.InstanceNA().ValueString;
+                row._vol_value = udsIndVoltage.InstanceNA().ValueString;
             }
             // Loops over the smaller of the data length and the row count. For example, with 3
             // rows and 2 temperatures, row 3 keeps its NA temperature.
-            int testLength = tempData.Length > _list.Count ? _list.Count : tempData.Length;
-            for (int i = 0; i < testLength; i++)
+            int rowCount = tempData.Length > _list.Count ? _list.Count : tempData.Length;
+            for (int i = 0; i < rowCount; i++)
             {
-                dataStruct strTemp = _list[i] as dataStruct;
+                dataStruct row = _list[i] as dataStruct;
                 // Pairs tempData[i] with row i by position only.
-                strTemp._temp_value = _charge_temp_measure_list[i].present ? tempData[i].ValueString : str_dash;
+                row._temp_value = _charge_temp_measure_list[i].present ? tempData[i].ValueString : str_dash;
                 // Only this one raw string is localized for temperatures; voltages below go
                 // through filterI18n, which covers more cases.
-                if (strTemp._temp_value == "CycloidShed")
+                if (row._temp_value == "CycloidShed")
                 {
-                    strTemp._temp_value = ResourceCulture.GetString("CYCLOID_SHEDDING");
+                    row._temp_value = ResourceCulture.GetString("CYCLOID_SHEDDING");
                 }
             }
             udsIndVoltage[] voData = ptempData._charge_base_vol_arr;
-            testLength = voData.Length > _list.Count ? _list.Count : voData.Length;
-            for (int i = 0; i < testLength; i++)
+            rowCount = voData.Length > _list.Count ? _list.Count : voData.Length;
+            for (int i = 0; i < rowCount; i++)
             {
-                dataStruct strTemp = _list[i] as dataStruct;
-                strTemp._vol_value = _charge_temp_measure_list[i].present ? util.filterI18n(voData[i].ValueString) : str_dash;
+                dataStruct row = _list[i] as dataStruct;
+                row._vol_value = _charge_temp_measure_list[i].present ? util.filterI18n(voData[i].ValueString) : str_dash;
             }
             table_content_update();
         }
