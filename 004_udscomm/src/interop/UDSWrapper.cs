@@ -171,7 +171,7 @@ namespace uds_comm.interop
             if (_app_started == false)
             {
                 Response = new App_uds_rx_buff_type(0);
-                return -3;
+                return Err_Transmit_NotStarted;
             }
 
             struct_ = new App_uds_rx_buff_type(0);

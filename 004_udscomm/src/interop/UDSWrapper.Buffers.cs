@@ -15,14 +15,14 @@ namespace uds_comm.interop
         {
             public byte rxpduid;
             public ushort length;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1024)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = APP_UDS_RX_BUFF_SIZE)]
             public byte[] buffer;
 
             public App_uds_rx_buff_type(ushort Length)
             {
                 length = Length;
                 rxpduid = 0;
-                buffer = new byte[1024];
+                buffer = new byte[APP_UDS_RX_BUFF_SIZE];
             }
         }
 
@@ -33,14 +33,14 @@ namespace uds_comm.interop
         {
             public ushort length;
             public uint timeout_ms;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1024)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = APP_UDS_TX_BUFF_SIZE)]
             public byte[] buffer;
 
             public App_uds_tx_buff_type(ushort Length)
             {
                 length = Length;
                 timeout_ms = 600;
-                buffer = new byte[1024];
+                buffer = new byte[APP_UDS_TX_BUFF_SIZE];
             }
         }
     }
