@@ -15,7 +15,7 @@ namespace tests.status
     {
         private readonly List<string> _messages = new List<string>();
         private Timer _dialogs;
-        private Action<historyDataExportSelection2> _export_choice;
+        private Action<historyDataExportSelection> _export_choice;
         private System.IO.StringWriter _trace;
 
         private DataUploadForm history_form()
@@ -48,7 +48,7 @@ namespace tests.status
                                 _messages.Add((string)text.GetValue(f));
                             f.DialogResult = DialogResult.OK;
                         }
-                        var export = f as historyDataExportSelection2;
+                        var export = f as historyDataExportSelection;
                         if (export != null && export.Visible && _export_choice != null)
                         {
                             _export_choice(export);
@@ -118,7 +118,7 @@ namespace tests.status
         {
             _export_choice = dlg =>
             {
-                var type = typeof(historyDataExportSelection2);
+                var type = typeof(historyDataExportSelection);
                 var radio = what == "all" ? "rbAll" : what == "timeSelection" ? "rbTimeSelection" : "rbReadedPages";
                 ((RadioButton)type.GetField(radio, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dlg)).Checked = true;
                 ((DateTimePicker)type.GetField("dtpMin", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dlg)).Value = min;

@@ -122,7 +122,7 @@ namespace infomation_and_status
                 /// Plain holder of the latest charging readings, written field by field by
                 /// chargingStatusDataManager and handed out by reference.
                 /// </summary>
-                public class chargingStatusData2
+                public class chargingStatusData
                 {
                     /// <summary>
                     /// There is one CC slot per value of UDSDIDChargingCCStatus.EnumID. The manager
@@ -130,7 +130,7 @@ namespace infomation_and_status
                     /// every id to fall inside these arrays.
                     /// </summary>
                     private static readonly int _cc_num = Enum.GetValues(typeof(UDSDIDChargingCCStatus.EnumID)).Length;
-                    public chargingStatusData2()
+                    public chargingStatusData()
                     {
                         // Both arrays start with default slots, which are filled only when
                         // charger_status_data_update runs.
@@ -199,14 +199,14 @@ namespace infomation_and_status
                 };
 
                 /// <summary>
-                /// Collects CP, CC and charger-info readings into one chargingStatusData2, which
-                /// getChargeStatusData2 hands out by reference.
+                /// Collects CP, CC and charger-info readings into one chargingStatusData, which
+                /// getChargeStatusData hands out by reference.
                 /// </summary>
                 public class chargingStatusDataManager
                 {
                     public chargingStatusDataManager()
                     {
-                        _charger_status = new chargingStatusData2();
+                        _charger_status = new chargingStatusData();
                     }
 
                     /// <summary>
@@ -232,7 +232,7 @@ namespace infomation_and_status
                         _charge_cc_status_enumid_list.ForEach(x => { localCmdList.Add(new UDSDIDChargingCCStatus(x)); });
                     }
 
-                    public chargingStatusData2 getChargeStatusData2()
+                    public chargingStatusData getChargeStatusData()
                     {
                         return _charger_status;
                     }
@@ -302,7 +302,7 @@ namespace infomation_and_status
                         return true;
                     }
 
-                    private readonly chargingStatusData2 _charger_status;
+                    private readonly chargingStatusData _charger_status;
                 };
 
                 /// <summary>

@@ -41,7 +41,7 @@ namespace uds_comm.interop
             return ptr;
         }
 
-        public static T marshalToStruct2<T>(IntPtr buf) where T : struct
+        public static T marshalToStruct<T>(IntPtr buf) where T : struct
         {
             return (T)Marshal.PtrToStructure(buf, typeof(T));
         }
@@ -201,7 +201,7 @@ namespace uds_comm.interop
             //marshal it to struct
             try
             {
-                struct_ = marshalToStruct2<App_uds_rx_buff_type>(ptr_rsp);
+                struct_ = marshalToStruct<App_uds_rx_buff_type>(ptr_rsp);
             }
             finally
             {

@@ -620,12 +620,12 @@ namespace modules.http_business
     /// Maps each firmware entry to a list view row; the note column holds a fixed label while the
     /// real note goes into the tooltip.
     /// </summary>
-    public IList<ControlLibs.lvFWIDItem2> convertFwInfoToListViewItem()
+    public IList<ControlLibs.lvFWIDItem> convertFwInfoToListViewItem()
     {
       return fwidList.Select(
         fwid =>
         {
-          var lvItem = new ControlLibs.lvFWIDItem2
+          var lvItem = new ControlLibs.lvFWIDItem
           {
             item =
             {

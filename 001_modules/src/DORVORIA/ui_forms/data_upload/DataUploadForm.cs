@@ -699,7 +699,7 @@ namespace DORVORIA.ui_forms.data_upload
             // Reading is paused from here on. Every exit path clears the pause, either directly or
             // in the completion handlers.
             dataUploadUi.debugPauseReading = true;
-            var saveDlg = new historyDataExportSelection2(_xls_save_ext_string) { selectedSaveFilePath = xlsfile_path };
+            var saveDlg = new historyDataExportSelection(_xls_save_ext_string) { selectedSaveFilePath = xlsfile_path };
             if (DialogResult.OK != saveDlg.ShowDialog(this))
             {
                 dataUploadUi.debugPauseReading = false;

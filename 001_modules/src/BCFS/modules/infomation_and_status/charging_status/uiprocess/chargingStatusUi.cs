@@ -111,7 +111,7 @@ namespace BCFS.modules.infomation_and_status.charging_status.uiprocess
         public void update(udsCmdList cmdList)
         {
             _charge_status_data_mgr.update(cmdList);
-            chargingStatusData2 data = _charge_status_data_mgr.getChargeStatusData2();
+            chargingStatusData data = _charge_status_data_mgr.getChargeStatusData();
             // Element 0 of the CC arrays feeds the CC rows and element 1 feeds the CC2 rows.
             _list[(int)enumId.cc_resister].Value = data.cc_resister[0].ValueString;
             _list[(int)enumId.cc_voltage].Value = util.filterI18n(data.cc_vol[0].ValueString);

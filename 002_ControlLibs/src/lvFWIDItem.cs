@@ -3,7 +3,7 @@
  */
 namespace ControlLibs
 {
-    public class lvFWIDItem2
+    public class lvFWIDItem
     {
         public class FWIDItem
         {

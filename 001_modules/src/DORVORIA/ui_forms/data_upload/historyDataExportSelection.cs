@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace DORVORIA.ui_forms.data_upload
 {
-    public class historyDataExportSelection2 : Form
+    public class historyDataExportSelection : Form
     {
         private readonly string _save_file_filter;
 
@@ -25,7 +25,7 @@ namespace DORVORIA.ui_forms.data_upload
         private System.Windows.Forms.Button btnOk;
         private System.Windows.Forms.Button btnCancel;
 
-        public historyDataExportSelection2(string saveFileFilter)
+        public historyDataExportSelection(string saveFileFilter)
         {
             InitializeComponent();
             Text = DORVORIA.Common.ResourceCulture.GetString("EXPORT_RECORD");
@@ -197,7 +197,7 @@ namespace DORVORIA.ui_forms.data_upload
             this.btnCancel.TabIndex = 8;
             this.btnCancel.Text = "Cancel";
             // 
-            // historyDataExportSelection2
+            // historyDataExportSelection
             // 
             this.AcceptButton = this.btnOk;
             this.CancelButton = this.btnCancel;
@@ -217,7 +217,7 @@ namespace DORVORIA.ui_forms.data_upload
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "historyDataExportSelection2";
+            this.Name = "historyDataExportSelection";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Export records";
