@@ -127,7 +127,7 @@ namespace DORVORIA.ui_forms.data_upload
 
             _grid_ui_process.initTabCtrl();
             _data_upload_ui.onFlashDataParseRecordEvent += _page_data_list.addRecordEventHandler;
-            _data_upload_ui.onFlashDataParseRecordEvent2 += user_data_parse_record_event_handler;
+            _data_upload_ui.onRangeDataParseRecordEvent += user_data_parse_record_event_handler;
         }
 
         /// <summary>

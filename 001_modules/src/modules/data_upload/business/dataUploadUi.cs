@@ -119,7 +119,7 @@ namespace modules.data_upload.business
             // Unsubscribing first keeps a cancelled page read from delivering late batches to
             // handlers.
             remove_all_data_parse_record_event();
-            remove_all_data_parse_record_event2();
+            remove_all_range_data_parse_record_event();
             remove_all_host_run_mode_update_event();
 
             // COM port should do clean up before this
@@ -130,11 +130,11 @@ namespace modules.data_upload.business
 
         #region event handlers
         /// <summary>
-        /// Event2 carries range-read batches, raised on the reading worker's thread, and Event
-        /// carries page-read batches, raised through BeginInvoke; either way handlers run off the
+        /// onRangeDataParseRecordEvent carries range-read batches and onFlashDataParseRecordEvent
+        /// page-read batches, both raised on the reading worker's thread, so handlers run off the
         /// UI thread.
         /// </summary>
-        public event EventHandler onFlashDataParseRecordEvent2;
+        public event EventHandler onRangeDataParseRecordEvent;
         public event EventHandler onFlashDataParseRecordEvent;
         public event EventHandler onHostRunModeUpdateEvent;
 
@@ -248,7 +248,7 @@ namespace modules.data_upload.business
         /// <summary>
         /// Reads flash pages batch by batch over the selected section range in ascending order,
         /// parses each batch, filters by date unless readAll is set, and raises
-        /// onFlashDataParseRecordEvent2 with progress after each batch.
+        /// onRangeDataParseRecordEvent with progress after each batch.
         /// </summary>
         private void bgworker_range_data_read(object sender, DoWorkEventArgs e)
         {
@@ -405,7 +405,7 @@ namespace modules.data_upload.business
                 if (args.percentage > 1f)
                     args.percentage = 1f;
 
-                flash_data_parse_record_notify2(args);
+                range_data_parse_record_notify(args);
 
                 // The next batch starts right after this one's end index.
                 pos = o1 + 1;
@@ -1322,12 +1322,12 @@ namespace modules.data_upload.business
         /// and waited for, so the batches reach the exporter in order and before the read's
         /// completion handler closes it.
         /// </summary>
-        internal void flash_data_parse_record_notify2(flashDataParseRecordEventArgs args)
+        internal void range_data_parse_record_notify(flashDataParseRecordEventArgs args)
         {
-            if (this.onFlashDataParseRecordEvent2 == null)
+            if (this.onRangeDataParseRecordEvent == null)
                 return;
 
-            foreach (EventHandler d in this.onFlashDataParseRecordEvent2.GetInvocationList())
+            foreach (EventHandler d in this.onRangeDataParseRecordEvent.GetInvocationList())
             {
                 d(this, args);
             }
@@ -1367,18 +1367,18 @@ namespace modules.data_upload.business
             }
         }
 
-        protected void remove_all_data_parse_record_event2()
+        protected void remove_all_range_data_parse_record_event()
         {
-            if (this.onFlashDataParseRecordEvent2 == null)
+            if (this.onRangeDataParseRecordEvent == null)
                 return;
 
-            Delegate[] subscribers = this.onFlashDataParseRecordEvent2.GetInvocationList();
+            Delegate[] subscribers = this.onRangeDataParseRecordEvent.GetInvocationList();
             if (subscribers.Length == 0)
                 return;
 
             foreach (Delegate del in subscribers)
             {
-                this.onFlashDataParseRecordEvent2 -= (del as EventHandler);
+                this.onRangeDataParseRecordEvent -= (del as EventHandler);
             }
         }
 
