@@ -1,5 +1,5 @@
 /*
- * Base of the per-unit identification commands in sortable_Did_Cmd.cs. It keeps the request bytes
+ * Base of the per-unit identification commands in sortableDidCmdTypes.cs. It keeps the request bytes
  * and a label, decides whether a reply received from a slave unit answers that request (positive
  * reply SID and the same DID bytes), and keeps the latest such reply of each unit, sorted by its
  * receiving PDU id. Replies arrive on the receive-callback thread and are read on the UI thread, so
