@@ -130,7 +130,7 @@ namespace uds_comm{
         }
         public void setValue(ushort Data16){
             data = Data16 ;
-            if( Data16 == 0xFFFF){
+            if( Data16 == invValue){
                 flag = EnumDataFlag.NA ;
             }else{
                 flag = EnumDataFlag.OK; 

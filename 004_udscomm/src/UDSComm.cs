@@ -306,8 +306,7 @@ namespace uds_comm
 		protected bool start_imp(UDSWrapper.Can_piParam_Type_Json param, appRxIndicationDelegate fn)
 		{
 			_uds_native.app_start_m(param, fn);
-			var bVal = _uds_native.Started;
-			return bVal;
+			return _uds_native.Started;
 		}
 
 		// 停止函数

@@ -217,8 +217,8 @@ namespace models.slave_model
             var portSubMapList = new List<List<logicIndMapType>>();
             foreach (var port in _ind_vol_port_list)
             {
-                var subMap = lrMapList.GetRange(startIdx, (int)port.sensorNumber);
-                startIdx += (int)port.sensorNumber;
+                var subMap = lrMapList.GetRange(startIdx, port.sensorNumber);
+                startIdx += port.sensorNumber;
                 portSubMapList.Add(subMap);
             }
 
@@ -230,7 +230,7 @@ namespace models.slave_model
             {
                 _ind_vol_port_list[idxNew].setup_lrmap(
                     portSubMapList[idxNew], brdStartIdx);
-                brdStartIdx += (int)_ind_vol_port_list[idxNew].sensorNumber;
+                brdStartIdx += _ind_vol_port_list[idxNew].sensorNumber;
             }
 
             for (; idxNew < _ind_vol_port_list.Count; ++idxNew)
@@ -286,8 +286,8 @@ namespace models.slave_model
             var portSubMapList = new List<List<logicIndMapType>>();
             foreach (var port in _ind_tmp_port_list)
             {
-                var subMap = lrMapList.GetRange(startIdx, (int)port.sensorNumber);
-                startIdx += (int)port.sensorNumber;
+                var subMap = lrMapList.GetRange(startIdx, port.sensorNumber);
+                startIdx += port.sensorNumber;
                 portSubMapList.Add(subMap);
             }
 
@@ -297,7 +297,7 @@ namespace models.slave_model
             {
                 _ind_tmp_port_list[idxNew].setup_lrmap(
                     portSubMapList[idxNew], brdStartIdx);
-                brdStartIdx += (int)_ind_tmp_port_list[idxNew].sensorNumber;
+                brdStartIdx += _ind_tmp_port_list[idxNew].sensorNumber;
             }
 
             for (; idxNew < _ind_tmp_port_list.Count; ++idxNew)
@@ -345,7 +345,7 @@ namespace models.slave_model
         {
             // Each port's sensor count sets both the padding length in setup_lrmap_tool and the
             // size of each offset step.
-            var rbrdNumList = this._ind_vol_port_list.Select(x => (int)x.sensorNumber).ToList();
+            var rbrdNumList = this._ind_vol_port_list.Select(x => x.sensorNumber).ToList();
             var subMapParamList = setup_lrmap_tool(
                 rbrdNumList, lbrdNumTable, lrMapTable);
 
@@ -372,7 +372,7 @@ namespace models.slave_model
         internal List<T> create_lrmap_translate_list_tmp<T>(
             List<byte> lbrdNumTable, List<byte> lrMapTable, T reset,  T dest)
         {
-            var rbrdNumList = this._ind_tmp_port_list.Select(x => (int)x.sensorNumber).ToList();
+            var rbrdNumList = this._ind_tmp_port_list.Select(x => x.sensorNumber).ToList();
             var subMapParamList = setup_lrmap_tool(
                 rbrdNumList, lbrdNumTable, lrMapTable);
 
@@ -560,7 +560,7 @@ namespace models.slave_model
         {
             get
             {
-                return _ind_vol_port_list.Sum(x => (int)x.sensorNumber);
+                return _ind_vol_port_list.Sum(x => x.sensorNumber);
             }
         }
 
@@ -568,7 +568,7 @@ namespace models.slave_model
         {
             get
             {
-                return _ind_tmp_port_list.Sum(x => (int)x.sensorNumber);
+                return _ind_tmp_port_list.Sum(x => x.sensorNumber);
             }
         }
 

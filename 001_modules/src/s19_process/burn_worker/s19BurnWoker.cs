@@ -251,10 +251,9 @@ namespace s19_process.burn_worker
             var command = new UDSDataDownloadData(Sequency, _s19_data_buffer_with_crc, sectionBytes + sectionCrc.Length);
             // Each data request is given 3000 ms.
             command.TimeOutMs = 3000;
-            UDSDataDownloadData cmd = command;
 
-            _uds_comm.Transmit(cmd);
-            if (!cmd.isSuccess())
+            _uds_comm.Transmit(command);
+            if (!command.isSuccess())
             {
                 return -1;
             }

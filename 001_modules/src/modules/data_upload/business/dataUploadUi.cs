@@ -678,7 +678,7 @@ namespace modules.data_upload.business
                     parser.startParse();
                     // The newest section of the page just read is parsed first and its records are
                     // discarded; only the held sections are added to the event.
-                    var trashData = parser.parseSectionData(readArray[readArray.Count - 1]);
+                    parser.parseSectionData(readArray[readArray.Count - 1]);
                     foreach (flashSectionData flashSecData in readSecData)
                     {
                         List<dataUploadRecordBase> records = parser.parseSectionData(flashSecData);
@@ -869,13 +869,6 @@ namespace modules.data_upload.business
                 {
                     e_ret = readErrorEnum.get_history_fail_2;
                     goto out1;
-                }
-                else
-                {
-                    foreach (var arg in blockDT)
-                    {
-                        var ut = new udsTime1(arg.Value);
-                    }
                 }
             }
 

@@ -239,7 +239,7 @@ namespace modules.data_upload.data_parsing
             if (indexOfSpecialChar != -1)
             {
                 this._writer.Write(Quote);
-                var indexOfQuote = value.IndexOf('"', indexOfSpecialChar);
+                var indexOfQuote = value.IndexOf(Quote, indexOfSpecialChar);
                 if (indexOfQuote == -1)
                 {
                     this._writer.Write(value);
@@ -252,9 +252,9 @@ namespace modules.data_upload.data_parsing
                     do
                     {
                         this._writer.Write(value.Substring(indexOfSpecialChar, indexOfQuote - indexOfSpecialChar + 1));
-                        this._writer.Write('"');
+                        this._writer.Write(Quote);
                         indexOfSpecialChar = indexOfQuote + 1;
-                        indexOfQuote = value.IndexOf('"', indexOfSpecialChar);
+                        indexOfQuote = value.IndexOf(Quote, indexOfSpecialChar);
                     }
                     while (indexOfQuote != -1);
                     this._writer.Write(value.Substring(indexOfSpecialChar));

@@ -227,7 +227,7 @@ namespace modules.data_upload.data_parsing
 		/// </summary>
 		internal bool is_header_invalid_all_ff(ParseHeader header)
 		{
-			if (header._parse_dt32 != (uint)0xFFFFFFFF) {
+			if (header._parse_dt32 != 0xFFFFFFFF) {
 				return false;
 			}
 			if (header._parse_id != (ushort)0xFFFF) {

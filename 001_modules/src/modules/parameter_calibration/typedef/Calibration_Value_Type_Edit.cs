@@ -98,10 +98,10 @@ namespace modules.parameter_calibration.typedef {
                 return fValue;
             }
             if (!float.IsNaN(_f_min) && fValue < _f_min) {
-                fValue = (float)_f_min;
+                fValue = _f_min;
             }
             else if (!float.IsNaN(_f_max) && fValue > _f_max) {
-                fValue = (float)_f_max;
+                fValue = _f_max;
             }
             return fValue;
         }
@@ -115,7 +115,7 @@ namespace modules.parameter_calibration.typedef {
                 this._f_max = fValue;
             }
             if (!float.IsNaN(_f_min) && !float.IsNaN(_f_max) && this._f_max < this._f_min) {
-                fValue = (float)this._f_max;
+                fValue = this._f_max;
                 this._f_max = this._f_min;
                 this._f_min = fValue;
             }

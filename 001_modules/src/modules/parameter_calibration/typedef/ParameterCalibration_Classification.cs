@@ -41,7 +41,7 @@ namespace modules.parameter_calibration.typedef
         public ParameterCalibrationViewbase ProcessView { get { return _view_processor; } set { _view_processor = value; } }
         public string VersionMin { get { return _version_min; } }
         public string VersionMax { get { return _version_max; } }
-        public string[] Columns { get { return ((string[])_column_caption_list).Copy(); } }
+        public string[] Columns { get { return _column_caption_list.Copy(); } }
         public int SubClassificationNum { get { return _sub_classification_list != null ? _sub_classification_list.Length : 0; } }
         public int TotalItemNumOfSubClassification
         {
