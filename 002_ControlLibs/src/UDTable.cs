@@ -1349,11 +1349,11 @@ namespace ControlLibs
         return l;//多行标题栏矩形无效
       }
 
-      List<Rectangle> rhrl = calc_row_head_rect_list(g, rf_head);
+      List<Rectangle> rowHeadRects = calc_row_head_rect_list(g, rf_head);
       foreach (var v in _multi_row_header_list)
       {
-        int top = rhrl[v.startID].Top;
-        int bottom = rhrl[v.endID].Bottom;
+        int top = rowHeadRects[v.startID].Top;
+        int bottom = rowHeadRects[v.endID].Bottom;
         l.Add(new Rectangle(rf_all.Left, top, rf_all.Width, bottom - top));
       }
 

@@ -43,11 +43,11 @@ namespace DORVORIA
             //-----主页面tab控件---第一个控件
             //对tabCtrls[0].TabPages排序
             //获取tabCtrls[0]中的所有tabpage
-            var tc_1_tp = ((Control)tabCtrls[0]).Controls
+            var firstTabPages = ((Control)tabCtrls[0]).Controls
                 .ToList().Where( ctrl => ctrl.GetType() == typeof(C1.Win.C1Command.C1DockingTabPage) )
                 .Select( ctrl => (ctrl as C1.Win.C1Command.C1DockingTabPage) ).ToList();
             //排序，让设计器在TabPage里添加的空间与im里相对应
-            tc_1_tp.Sort( (C1DockingTabPage x, C1DockingTabPage y) => x.TabIndex.CompareTo( y.TabIndex ) );
+            firstTabPages.Sort( (C1DockingTabPage x, C1DockingTabPage y) => x.TabIndex.CompareTo( y.TabIndex ) );
 
             //-----
             _sub_forms = subForms;
@@ -86,11 +86,11 @@ namespace DORVORIA
             }
             else if (_sub_forms != null && _sub_forms.Length > 0)
             {
-                // Single form: tc_1_tp holds the first control's pages sorted by TabIndex, so
+                // Single form: firstTabPages holds the first control's pages sorted by TabIndex, so
                 // parentPageIdx counts in tab order rather than in Controls order.
                 _sub_forms[0].TopLevel = false;
-                ((Control)tc_1_tp[parentPageIdx]).Controls.Add( _sub_forms[0] );
-                _sub_forms[0].BackColor = tc_1_tp[parentPageIdx].BackColor;
+                ((Control)firstTabPages[parentPageIdx]).Controls.Add( _sub_forms[0] );
+                _sub_forms[0].BackColor = firstTabPages[parentPageIdx].BackColor;
                 _sub_forms[0].Dock = System.Windows.Forms.DockStyle.Fill;
             }
         }

@@ -670,14 +670,14 @@ namespace modules.data_upload.data_parsing
         /// </summary>
         protected int get_property_order_value(PropertyInfo propInfo)
         {
-            orderDisplayAttribute _ = (orderDisplayAttribute)propInfo.GetCustomAttributes(typeof(orderDisplayAttribute), true).SingleOrDefault();
+            orderDisplayAttribute attr = (orderDisplayAttribute)propInfo.GetCustomAttributes(typeof(orderDisplayAttribute), true).SingleOrDefault();
 
-            if (null == _)
+            if (null == attr)
             {
                 return int.MaxValue;
             }
 
-            return _.order;
+            return attr.order;
         }
 
         /// <summary>
@@ -686,14 +686,14 @@ namespace modules.data_upload.data_parsing
         /// </summary>
         protected object get_property_order_display_name(PropertyInfo propInfo)
         {
-            orderDisplayAttribute _ = (orderDisplayAttribute)propInfo.GetCustomAttributes(typeof(orderDisplayAttribute), true).SingleOrDefault();
+            orderDisplayAttribute attr = (orderDisplayAttribute)propInfo.GetCustomAttributes(typeof(orderDisplayAttribute), true).SingleOrDefault();
 
-            if (null == _)
+            if (null == attr)
             {
                 return propInfo.Name;
             }
 
-            return _.displayName;
+            return attr.displayName;
         }
 
         // KeyValuePair<string, string>(DisplayName, DataType)
@@ -701,11 +701,11 @@ namespace modules.data_upload.data_parsing
         {
             // Without the attribute, the property name is paired with "string", the same fallback
             // used for a top-level primitive.
-            var _ = (orderDisplayAttribute)Enumerable.SingleOrDefault(propInfo.GetCustomAttributes(typeof(orderDisplayAttribute), true));
+            var attr = (orderDisplayAttribute)Enumerable.SingleOrDefault(propInfo.GetCustomAttributes(typeof(orderDisplayAttribute), true));
 
-            if (null != _)
+            if (null != attr)
             {
-                var _pair = new KeyValuePair<string, string>(_.displayName, _.oleDataType);
+                var _pair = new KeyValuePair<string, string>(attr.displayName, attr.oleDataType);
 
                 return _pair;
             }
