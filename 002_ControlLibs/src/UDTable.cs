@@ -1373,19 +1373,17 @@ namespace ControlLibs
         LineAlignment = StringAlignment.Center,
         Alignment = _row_head_align_h
       };
+      using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
+      using (SolidBrush fore_brush = new SolidBrush(ForeColor))
+      using (Pen frame_pen = new Pen(_clr_frame, 1.0f))
       for (int i = 0; i < rlist.Count; i++)
       {
         Rectangle r = rlist[i];
         r.Inflate(-1, -1);
-        using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
-        using (SolidBrush fore_brush = new SolidBrush(ForeColor))
-        using (Pen frame_pen = new Pen(_clr_frame, 1.0f))
-        {
-          g.FillRectangle(back_brush, r);
-          g.DrawString(this._row_head_list[i], _row_head_font, fore_brush, r, tmp_string_head_format);
-          r.Inflate(1, 1);
-          g.DrawRectangle(frame_pen, r);
-        }
+        g.FillRectangle(back_brush, r);
+        g.DrawString(this._row_head_list[i], _row_head_font, fore_brush, r, tmp_string_head_format);
+        r.Inflate(1, 1);
+        g.DrawRectangle(frame_pen, r);
       }
     }
     /// <summary>
@@ -1402,19 +1400,17 @@ namespace ControlLibs
         LineAlignment = StringAlignment.Center,
         Alignment = _col_head_align_h
       };
+      using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
+      using (SolidBrush fore_brush = new SolidBrush(ForeColor))
+      using (Pen frame_pen = new Pen(_clr_frame, 1))
       for (int i = 0; i < rlist.Count; i++)
       {
         Rectangle r = rlist[i];
         r.Inflate(-1, -1);
-        using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
-        using (SolidBrush fore_brush = new SolidBrush(ForeColor))
-        using (Pen frame_pen = new Pen(_clr_frame, 1))
-        {
-          g.FillRectangle(back_brush, r);
-          g.DrawString(this._col_head_list[i], _col_head_font, fore_brush, r, tmp_string_head_format);
-          r.Inflate(1, 1);
-          g.DrawRectangle(frame_pen, r);
-        }
+        g.FillRectangle(back_brush, r);
+        g.DrawString(this._col_head_list[i], _col_head_font, fore_brush, r, tmp_string_head_format);
+        r.Inflate(1, 1);
+        g.DrawRectangle(frame_pen, r);
       }
     }
     protected virtual void draw_multi_row_head_list(Graphics g, List<Rectangle> rlist)
@@ -1426,19 +1422,17 @@ namespace ControlLibs
         LineAlignment = StringAlignment.Center,
         Alignment = _multi_row_head_align_h
       };
+      using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
+      using (SolidBrush fore_brush = new SolidBrush(ForeColor))
+      using (Pen frame_pen = new Pen(_clr_frame, 1))
       for (int i = 0; i < rlist.Count && i < _multi_row_header_list.Count; i++)
       {
         Rectangle r = rlist[i];
         r.Inflate(-1, -1);
-        using (SolidBrush back_brush = new SolidBrush(_clr_hightlight_back))
-        using (SolidBrush fore_brush = new SolidBrush(ForeColor))
-        using (Pen frame_pen = new Pen(_clr_frame, 1))
-        {
-          g.FillRectangle(back_brush, r);
-          g.DrawString(this._multi_row_header_list[i].Text, _row_multi_head_font, fore_brush, r, tmp_string_head_format);
-          r.Inflate(1, 1);
-          g.DrawRectangle(frame_pen, r);
-        }
+        g.FillRectangle(back_brush, r);
+        g.DrawString(this._multi_row_header_list[i].Text, _row_multi_head_font, fore_brush, r, tmp_string_head_format);
+        r.Inflate(1, 1);
+        g.DrawRectangle(frame_pen, r);
       }
     }
     protected virtual void draw_multi_row_head_frame(Graphics g, Rectangle rect)
