@@ -137,7 +137,10 @@ namespace tests.firmware
 
                 _host.fw_click("btnLogin");
                 _host.fw_enter_login("demo", "demo123");
-                Assert.Contains("Demo bus pack", poll(() => _host.fw_table("_table_project_info"), v => v.Contains("Demo bus pack")));
+                var project = poll(() => _host.fw_table("_table_project_info"), v => v.Contains("Demo bus pack"));
+                Assert.Contains("Demo bus pack", project);
+                // the cell type row, then the cell package row
+                Assert.Equal(new[] { "LFP", "Prismatic" }, project.Skip(3).Take(2));
                 Assert.Equal("BCU-FW-0002", _host.fw_grid_text(1, 1));
 
                 _host.fw_click("btnBurn");

@@ -210,10 +210,10 @@ namespace modules.http_data_def
         public string projectNo;
 
         [JsonProperty(PropertyName = "ELECTRIC_CORE_TYPE")]
-        public string batteryPackStr;
+        public string batteryTypeStr;
 
         [JsonProperty(PropertyName = "ELECTRIC_CORE_PACKAGE")]
-        public string batteryTypeStr;
+        public string batteryPackStr;
 
         [JsonProperty(PropertyName = "SERIES_PARALLEL_CONNECTION_NUMBER")]
         public string batteryNum;
