@@ -67,7 +67,7 @@ namespace uds_comm
             base.post_process();
 
             if (_rx_buffer == null
-                 || _rx_buffer.Length < (4 + 4))
+                 || _rx_buffer.Length < 2)
             {
                 return;
             }

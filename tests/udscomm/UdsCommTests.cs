@@ -81,6 +81,29 @@ namespace tests.udscomm
             Assert.Empty(cmd.getList());
         }
 
+        [Fact]
+        public void flash_exception_reply_of_the_two_status_bytes_is_read()
+        {
+            _comm.Stop();
+            var data = Path.GetTempFileName();
+            File.WriteAllLines(data, File.ReadAllLines(Path.Combine(_base, "udslib_data.txt"))
+                .Select(l => l.StartsWith("host 1305 ") ? "host 1305 00 03" : l));
+            Environment.SetEnvironmentVariable("UDSLIB_DATA", data);
+            try
+            {
+                Assert.True(_comm.Start(UDSWrapper.Can_piParam_Type_Json.readFromJsonFile(Path.Combine(_base, "net_libs\\uds_config.json")), null));
+                var cmd = new UDSDIDGetExternFlashException();
+                Assert.True(_comm.Transmit(cmd));
+                Assert.True(cmd.isPositiveResponse);
+                Assert.Equal(0, (int)cmd.commStatus.Value);
+                Assert.Equal(3, (int)cmd.storageStatus.Value);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UDSLIB_DATA", null);
+            }
+        }
+
         // the manager polls copies of the list's commands; each reply goes to the command with the
         // same type and request bytes (the temperature lists differ only in their DID)
         [Fact]
