@@ -61,6 +61,32 @@ namespace tests.csv_to_xls
         }
 
         [Fact]
+        public void Epplus_conversion_releases_its_output_file()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "csv_to_xls_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "alarm.csv"), "code,level\nA1,2\n");
+            var xlsx = Path.Combine(dir, "out.xlsx");
+
+            Assert.Equal(1, new global::csv_to_xls.csvToXls().convert_epplus(dir, xlsx, "alarm"));
+            using (var fs = new FileStream(xlsx, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                Assert.True(fs.Length > 0);
+        }
+
+        [Fact]
+        public void A_quoted_field_keeps_its_line_break()
+        {
+            var csv = Path.GetTempFileName();
+            File.WriteAllText(csv, "code,\"first\nsecond\",2\nA2,x,3\n");
+
+            var records = Unosquare.Utils.csvReader.Read(csv);
+
+            Assert.Equal(2, records.Count);
+            Assert.Equal(new[] { "code", "first\nsecond", "2" }, records[0]);
+            Assert.Equal(new[] { "A2", "x", "3" }, records[1]);
+        }
+
+        [Fact]
         public void Fewer_than_two_arguments_print_usage_and_exit_minus_two()
         {
             var (exitCode, output) = run_exe("only_one");

@@ -26,7 +26,7 @@ namespace csv_to_xls {
             }
 
             int count = 0;
-            FileStream fs = new FileStream(excelFileName, FileMode.Create);
+            using (FileStream fs = new FileStream(excelFileName, FileMode.Create))
             using (ExcelPackage package = new ExcelPackage(fs)) {
                 foreach (var fi in allFiles) {
                     try {

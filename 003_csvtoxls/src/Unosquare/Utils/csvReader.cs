@@ -46,7 +46,12 @@ namespace Unosquare.Utils {
         public static csvRecordList Read(string path, Encoding encoding) {
             var lines = File.ReadAllLines(path, encoding);
             csvRecordList result = new csvRecordList();
-            result.AddRange(lines.Select(l => parseLine(l)));
+            for (int i = 0; i < lines.Length; i++) {
+                // a quoted field still open at the line's end goes on in the next line
+                string line = lines[i];
+                while (line.Count(c => c == doubleQuote) % 2 == 1 && i + 1 < lines.Length) { line += "\n" + lines[++i]; }
+                result.Add(parseLine(line));
+            }
             return result;
         }
 
