@@ -477,7 +477,7 @@ namespace infomation_and_status.modules.bms_diagsis.uiprocess
             if (bmu_aidiui.aiNum > 0 || bmu_aidiui.diNum > 0)
             {
                 _bcu_aidi_status_ui.linkSlave(bmu_aidiui);
-                bmu_aidiui.setup(_parent, _bcu_hss_status_ui);
+                bmu_aidiui.setup(_parent, _bcu_aidi_status_ui);
                 _bmu_aidi_status_ui_list.Add(bmu_aidiui);
             }
         }
