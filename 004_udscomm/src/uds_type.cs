@@ -422,7 +422,7 @@ namespace uds_comm
 
         public int SizeInBytes
         {
-            get { return isDataValid ? array.Length : 0; }
+            get { return isDataValid ? array.Length * sizeof(UInt16) : 0; }
         }
         public bool isDataValid
         {
