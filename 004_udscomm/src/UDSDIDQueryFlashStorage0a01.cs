@@ -66,8 +66,7 @@ namespace uds_comm
         {
             base.post_process();
 
-            if (_rx_buffer == null
-                 || _rx_buffer.Length < 2)
+            if (_rx_buffer == null)
             {
                 return;
             }
