@@ -15,11 +15,11 @@ namespace tests.udscomm
     {
         private static readonly string _base = AppDomain.CurrentDomain.BaseDirectory;
         private readonly UDSComm _comm = UDSComm.getInstance();
+        private readonly UDSWrapper.Can_piParam_Type_Json _cfg = UDSWrapper.Can_piParam_Type_Json.readFromJsonFile(Path.Combine(_base, "net_libs\\uds_config.json"));
 
         public UdsCommTests()
         {
-            var cfg = UDSWrapper.Can_piParam_Type_Json.readFromJsonFile(Path.Combine(_base, "net_libs\\uds_config.json"));
-            Assert.True(_comm.Start(cfg, null));
+            Assert.True(_comm.Start(_cfg, null));
         }
 
         public void Dispose()
@@ -91,7 +91,7 @@ namespace tests.udscomm
             Environment.SetEnvironmentVariable("UDSLIB_DATA", data);
             try
             {
-                Assert.True(_comm.Start(UDSWrapper.Can_piParam_Type_Json.readFromJsonFile(Path.Combine(_base, "net_libs\\uds_config.json")), null));
+                Assert.True(_comm.Start(_cfg, null));
                 var cmd = new UDSDIDGetExternFlashException();
                 Assert.True(_comm.Transmit(cmd));
                 Assert.True(cmd.isPositiveResponse);
